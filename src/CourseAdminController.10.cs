@@ -8,7 +8,6 @@ using Fenvoria.Repositories;
 using System.Net;
 using System.Net.Mail;
 using ErrorLibrary;
-using Fenvoria.Modificators;
 using System.Dynamic;
 using System.Net.Configuration;
 using System.Data;

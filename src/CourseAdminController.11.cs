@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Fenvoria.Models;
-using Fenvoria.BLL;
 using System.Data.Entity;
 using System.Data;
 using Newtonsoft.Json;
@@ -15,6 +14,8 @@ namespace Fenvoria.Controllers
         /// Static, so one value is shared by every request and every user of this controller.
         /// </summary>
         private static long SelectedCourseID = 0;
+
+        private FenvoriaEntities Db = new FenvoriaEntities();
 
         #region DashBoard
         private object ToPromoCodeRow(Models.GF_PromoCode x)
@@ -76,7 +77,7 @@ namespace Fenvoria.Controllers
             {
                 ID = x.ID,
                 CreatedDate = x.CreatedDate,
-                GolferName = Db.GF_Golfer.FirstOrDefault(y => y.GF_ID == x.GolferID).FirstName,
+                GolferName = Db.GF_Golfer.FirstOrDefault(y => y.ID == x.GolferID).FirstName,
                 EID = CommonFunctions.EncryptUrlParam(x.ID)
             };
         }
@@ -88,7 +89,7 @@ namespace Fenvoria.Controllers
                 ID = x.ID,
                 CreatedDate = x.CreatedDate,
                 OrderId = x.OrderId,
-                GolferName = Db.GF_Golfer.FirstOrDefault(y => y.GF_ID == x.GF_Order.GolferID).FirstName,
+                GolferName = Db.GF_Golfer.FirstOrDefault(y => y.ID == x.GF_Order.GolferID).FirstName,
                 RefundType = x.RefundType,
                 RefundAmount = x.RefundAmount,
                 RefundedBy = Db.GF_AdminUsers.FirstOrDefault(y => y.ID == x.CreatedBy).FirstName,

@@ -5,38 +5,24 @@ using System.Web;
 using System.Data;
 using System.Web.Mvc;
 using Fenvoria.Models;
+using Fenvoria.Model;
 using System.Globalization;
 using ErrorLibrary;
-using TemplateParser.Modificators;
 using System.Web.Services;
 using System.Threading.Tasks;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Validation;
 using System.Linq.Expressions;
-using ExtensionMethods;
 using System.Configuration;
-using PushSharp.Apple;
 using System.Text.RegularExpressions;
 using System.Data.Entity.Core.Objects;
 using System.Data.SqlClient;
 using System.Web.Script.Serialization;
-using Braintree;
 using IntervalSet = System.Collections.Generic.List<System.DateTime>;
 namespace Fenvoria.Controllers
 {
 	public partial class CourseAdminController : Controller
 	{
-		/// <summary>
-		/// Admin dashboard page
-		/// </summary>
-		/// <returns>Returns the view</returns>
-		//
-		// GET: /CourseAdmin/
-		public ActionResult Index()
-		{
-			return View();
-		}
-
 		public ActionResult AdminOrders()
 		{
 			string timeZone = ConfigurationManager.AppSettings["TimeZone"];
@@ -150,21 +136,21 @@ namespace Fenvoria.Controllers
 			var obx = Db.GF_PromoCode.Where(q => q.ID == model.ID).Select(x => new
 			{
 				id = x.ID,
-				pType = x.PromoCodeType,
-				title = x.PromoCodoeTitle,
-				desc = x.ProCodeDescription,
+				pType = x.ReferenceType,
+				title = x.Name,
+				desc = x.Description,
 				code = x.PromoCode,
 				discount = x.Discount,
 				type = x.DiscountType,
-				description = x.ProCodeDescription,
+				description = x.Description,
 				courseID = x.CourseID,
 				picURL = x.PromoPicLink,
 				startDate = x.ValidFrom,
-				endDate = x.ValidUntill,
+				endDate = x.ExpiryDate,
 
 			}).FirstOrDefault();
 
-			var course = Db.GF_CourseInfo.FirstOrDefault(x => x.PK_COURSE_ID == obx.courseID);
+			var course = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == obx.courseID);
 
 			if (obx.courseID > 0)
 			{
@@ -214,7 +200,7 @@ namespace Fenvoria.Controllers
 			model.RedTeeYards = Convert.ToInt32(model.RedTeeYards);
 
 
-			ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNo == model.HoleNo);
+			ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNumber == model.HoleNumber);
 			if (ob2 == null)
 			{
 				repo2.Insert(model);
@@ -280,7 +266,7 @@ namespace Fenvoria.Controllers
 		{
 			EFRepositry<GF_CourseInfo> repo = new EFRepositry<GF_CourseInfo>();
 			AdmResp resp = new AdmResp();
-			GF_CourseInfo ob = Db.GF_CourseInfo.FirstOrDefault(x => x.PK_COURSE_ID == courseID);
+			GF_CourseInfo ob = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == courseID);
 
 			ob.SUB_COURSE_TYPE = title;
 			ob.SUB_COURSE_BUILDER_ID = coursebuildid;
@@ -310,7 +296,7 @@ namespace Fenvoria.Controllers
 					 select new
 					 {
 						 id = s.ID,
-						 holeNo = s.HoleNo,
+						 holeNo = s.HoleNumber,
 						 holeTitle = s.Title,
 						 redTeeYrd = s.RedTeeYards,
 						 blueTeeYrd = s.BlueTeeYards,
@@ -352,7 +338,7 @@ namespace Fenvoria.Controllers
 		public ActionResult importSubCourseRecDates(long courseID, long intCourseBuilderId)
 		{
 			List<IntervalSet> lstRecDates = new List<IntervalSet>();
-			var courseInfo = Db.GF_CourseInfo.FirstOrDefault(k => k.PK_COURSE_ID == courseID);
+			var courseInfo = Db.GF_CourseInfo.FirstOrDefault(k => k.ID == courseID);
 			var obs = Db.GF_CourseBuilderHolesDetail.Where(x => x.CourseBuilderID == intCourseBuilderId).ToList();
 
 
@@ -501,7 +487,7 @@ namespace Fenvoria.Controllers
 		[HttpPost]
 		public ActionResult Approvedunapproved(long courseID)
 		{
-			GF_CourseInfo ob = Db.GF_CourseInfo.FirstOrDefault(x => x.PK_COURSE_ID == courseID);
+			GF_CourseInfo ob = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == courseID);
 
 			AdmResp resp = new AdmResp();
 
@@ -572,7 +558,7 @@ namespace Fenvoria.Controllers
 			const int pageSize = 15;
 
 			resp.lstRefunds = Db.GF_RefundRequest.OrderByDescending(row => row.ID).Take((pageSize * PageNum)).OrderBy(x => x.ID).ToList();
-			resp.lstRefunds.ForEach(x => x.GF_Order.CreatedDate = Common.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.GF_Order.CreatedDate));
+			resp.lstRefunds.ForEach(x => x.GF_Order.CreatedDate = CommonFunctions.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.GF_Order.CreatedDate));
 			return Json(resp, "text/html", JsonRequestBehavior.AllowGet);
 		}
 
@@ -601,7 +587,7 @@ namespace Fenvoria.Controllers
 			}
 			catch (Exception e)
 			{
-				ExceptionLog.LogError(e);
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
 			}
 			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
@@ -620,12 +606,12 @@ namespace Fenvoria.Controllers
 				lstHistory = Db.GF_CourseBuilder.OrderByDescending(row => row.ID).Take(pageSize).OrderBy(x => x.ID).ToList()
 				.Select(x => new GF_CourseBuilder
 				{
-					TITLE = x.TITLE,
+					Title = x.Title,
 					IS_APPROVED = x.IS_APPROVED,
 					USER_ID = x.USER_ID,
 					GF_Golfer = new GF_Golfer() { FirstName = x.GF_Golfer.FirstName, LastName = x.GF_Golfer.LastName },
 					ID = x.ID,
-					CREATED_DATE = Common.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.CREATED_DATE)
+					CREATED_DATE = CommonFunctions.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.CREATED_DATE)
 				}).ToList()
 			};
 		}
@@ -644,7 +630,7 @@ namespace Fenvoria.Controllers
 
 			var r = Db.GF_CourseBuilder.OrderByDescending(row => row.ID).Take(pageSize * PageNum).OrderBy(x => x.ID);
 			resp.lstHistory = r.ToList();
-			resp.lstHistory.ForEach(x => x.CREATED_DATE = Common.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.CREATED_DATE));
+			resp.lstHistory.ForEach(x => x.CREATED_DATE = CommonFunctions.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.CREATED_DATE));
 
 			return Json(resp, "text/html", JsonRequestBehavior.AllowGet);
 		}
@@ -675,7 +661,7 @@ namespace Fenvoria.Controllers
 			}
 			catch (Exception e)
 			{
-				ExceptionLog.LogError(e);
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
 			}
 
 			return Json(resp, JsonRequestBehavior.AllowGet);
@@ -709,7 +695,7 @@ namespace Fenvoria.Controllers
 			}
 			catch (Exception e)
 			{
-				ExceptionLog.LogError(e);
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
 			}
 
 			return Json(resp, JsonRequestBehavior.AllowGet);
@@ -734,10 +720,10 @@ namespace Fenvoria.Controllers
 		[HttpPost]
 		public ActionResult publishPartMemberPolicy(long courseID)
 		{
-			GF_CourseInfo obSelectedCourse = Db.GF_CourseInfo.FirstOrDefault(row => row.PK_COURSE_ID == courseID);
+			GF_CourseInfo obSelectedCourse = Db.GF_CourseInfo.FirstOrDefault(row => row.ID == courseID);
 
 			AdmResp reso2 = new AdmResp();
-			reso2.courseID = obSelectedCourse.PK_COURSE_ID;
+			reso2.courseID = obSelectedCourse.ID;
 			reso2.success = true;
 			return Json(reso2, JsonRequestBehavior.AllowGet);
 		}
@@ -754,6 +740,32 @@ namespace Fenvoria.Controllers
 		#endregion
 
 		#region AdminSetting
+		private GF_Golfer currentUser;
+
+		/// <summary>
+		/// The golfer that the request is about (posted as golferID), loaded through Db.
+		/// </summary>
+		private GF_Golfer CurrentUser
+		{
+			get
+			{
+				if (currentUser == null)
+				{
+					long golferID = Convert.ToInt64(Request["golferID"]);
+					currentUser = Db.GF_Golfer.FirstOrDefault(x => x.ID == golferID);
+				}
+				return currentUser;
+			}
+		}
+
+		/// <summary>
+		/// Tells CurrentUser that the account is approved: 0 by e-mail, 1 in the golfer's message list.
+		/// </summary>
+		private void ApproveMessage(int type)
+		{
+			throw new NotImplementedException();
+		}
+
 		public ActionResult AdminSetting()
 		{
 			return View();
@@ -843,7 +855,7 @@ namespace Fenvoria.Controllers
 					}
 				}
 				await Db.SaveChangesAsync();
-				Common.ClassHistory(Db, ClassHistory.HistoryType.EDIT_ADMIN_GOLFER_PROFILE, "", "EditGolferProfile", CurrentUser.ID, golferid);
+				CommonFunctions.ClassHistory(Db, ClassHistory.HistoryType.EDIT_ADMIN_GOLFER_PROFILE, "", "EditGolferProfile", CurrentUser.ID, golferid);
 
 				resp.flag = true;
 			}
@@ -876,7 +888,7 @@ namespace Fenvoria.Controllers
 			}
 			catch(Exception e)
 			{
-				ExceptionLog.LogError(e);
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
 			}
 			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
@@ -902,7 +914,7 @@ namespace Fenvoria.Controllers
 
 			try
 			{
-				using(var cx = new DBEntities())
+				using(var cx = new FenvoriaEntities())
 				{
 					string quary = @"with aggregateData as(select GolferPlatformFee , TaxAmount  , cast(OrderDate as date) OrderDate  from GF_Order  where MONTH(OrderDate) = MONTH(GetDate()) AND YEAR(OrderDate) = YEAR(Getdate())), TotalPrice as(select sum(GolferPlatformFee) Price from aggregateData),  Tax3 as(select sum(GolferPlatformFee*0.03) Price from aggregateData), Tax1 as (select sum(GolferPlatformFee*0.01) Price from aggregateData)  select tp.Price,tax.Price, tax1.Price ,(cast(OrderDate as nvarchar(max))) Date, (select sum(TaxAmount) from aggregateData) TaxFee from aggregateData , TotalPrice tp , Tax1 tax1 , Tax3 tax group by cast(OrderDate as date),tp.Price,tax.Price,tax1.Price";
 					var reader = (cx.Database.SqlQuery<cusgolfgrandcomm>(quary)).ToList();
@@ -920,7 +932,7 @@ namespace Fenvoria.Controllers
 			}
 			catch(Exception e)
 			{
-				ExceptionLog.LogError(e);
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
 			}
 			return null;
 

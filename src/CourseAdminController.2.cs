@@ -287,7 +287,7 @@ namespace Fenvoria.Controllers
                 GF_AdminUsers _objUserData = _objUsers.GetUser(Id);
 
                 if (_objUserData.ID == 0)
-                    _objUserData.Type = LoginInfo.Type;
+                    _objUserData.Type = LoginInfo.LoginUserType;
                 ViewBag.RoleId = new SelectList(_objUsers.GetUserRoles(StatusType.Active, Id), "Id", "Name", _objUserData.RoleId);
                 ViewBag.Type = new SelectList(UserType.GetSystemUsers(), "Tag", "Name", _objUserData.Type);
                 ViewBag.IsLoginUser = Id != 0 && Id == LoginInfo.UserId;

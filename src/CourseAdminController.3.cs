@@ -9,7 +9,7 @@ using System.Web.Mvc;
 
 namespace Fenvoria.Controllers
 {
-    public class CourseAdminController :Controller
+    public partial class CourseAdminController :Controller
     {
         [SessionExpireFilterAttribute]
         public ActionResult GetUserList(string searchText, string sidx, string sord, int? page, int? rows)

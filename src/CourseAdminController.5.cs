@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
 using System.Net.Mail;
-using TemplateParser.Modificators;
 using Fenvoria.Repositories;
 using System.Data.SqlClient;
 using System.Data;
@@ -273,7 +272,7 @@ namespace Fenvoria.Controllers
                     {
                         ID = x.ID,
                         Name = x.Name,
-                        Code = x.Code,
+                        Code = x.PromoCode,
                         ExpiryDate = x.ExpiryDate,
                         DiscountType = x.DiscountType,
                         ReferenceID = x.ReferenceID,

@@ -1,8 +1,5 @@
 using Fenvoria.Models;
 using Fenvoria.Repositories;
-using PushSharp.Apple;
-using PushSharp.Core;
-using Stripe;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
@@ -11,9 +8,7 @@ using System.Web;
 using System.Web.Mvc;
 using static Fenvoria.Models.CommonFunctions;
 using System.Web.Configuration;
-using static Braintree.Subscription;
 using ErrorLibrary;
-using Braintree;
 
 namespace Fenvoria.Controllers
 {

@@ -15,11 +15,11 @@ namespace Fenvoria.Controllers
     {
         public ActionResult GetCourseHoleDetails()
         {
-            long cID = Convert.ToInt64(LoginInfo.CourseUserId);
+            long cID = Convert.ToInt64(LoginInfo.CourseId);
             var courseBuilderID = Db.GF_CourseBuilder.FirstOrDefault(x => x.CourseID == cID && x.CoordinateType == "O");
             var courseRec = Db.GF_CourseBuilderRecDates.FirstOrDefault(x => x.RecDate == DateTime.Now);
             var golferList = courseBuilderID == null ? null
-                              : Db.GF_CourseBuilderHolesDetail.ToList().Where(x => x.CourseBuilderId == courseBuilderID.Id)
+                              : Db.GF_CourseBuilderHolesDetail.ToList().Where(x => x.CourseBuilderID == courseBuilderID.ID)
                                   .Select(x => new { detail = "Hole Number: " + Convert.ToString(x.HoleNumber), lat = x.Latitude, lng = x.Longitude, dragItemType = Models.DragItemType.GetFullDragItemType(x.DragItemType), holeNumber = Convert.ToString(x.HoleNumber) }).ToList();
             var golferResult = new { golfers = golferList };
             return Json(golferResult, JsonRequestBehavior.AllowGet);

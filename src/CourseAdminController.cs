@@ -1,9 +1,5 @@
-using Braintree;
-using Fenvoria.Helper_Classes;
 using Fenvoria.Models;
-using Fenvoria.Providers;
 using Fenvoria.Repositories;
-using Fenvoria.Repositories.Implementation;
 using System;
 using System.Configuration;
 using System.Data.Entity;
@@ -12,9 +8,7 @@ using System.Linq.Expressions;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Mvc;
-using TemplateParser.Modificators;
 using Fenvoria.Repositories;
-using Fenvoria.Providers.Constants;
 
 namespace Fenvoria.Controllers
 {
