@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Reflection;
+using System.Web.Configuration;
 using System.Data.SQLite;
 using System.IO;
 using System.Web;
@@ -18,6 +22,32 @@ namespace Fenvoria.Tests
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "fenvoria-" + Guid.NewGuid().ToString("N"));
 
         public readonly IHttpSessionState Session = new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+
+        static TestApp()
+        {
+            // EF reads the connection strings once: let it read them from App.config before the
+            // web paths below turn Mono's configuration to the web's.
+            using (var db = new FenvoriaEntities())
+                db.Database.Connection.ToString();
+            Settings = new NameValueCollection(ConfigurationManager.AppSettings);
+        }
+
+        /// <summary>App.config's settings, which the web configuration of a test does not read.</summary>
+        private static readonly NameValueCollection Settings;
+
+        private readonly NameValueCollection settings = new NameValueCollection(Settings);
+
+        /// <summary>Sets an app setting for the code under test, from this request on.</summary>
+        public void Setting(string key, string value)
+        {
+            settings[key] = value;
+            foreach (NameValueCollection current in new[] { ConfigurationManager.AppSettings, WebConfigurationManager.AppSettings })
+            {
+                typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(current, false);
+                foreach (string name in settings)
+                    current[name] = settings[name];
+            }
+        }
 
         public TestApp()
         {
@@ -50,6 +80,7 @@ namespace Fenvoria.Tests
             var context = new HttpContext(request, new HttpResponse(new StringWriter()));
             SessionStateUtility.AddHttpSessionStateToContext(context, Session);
             HttpContext.Current = context;
+            Setting("TimeZone", settings["TimeZone"]);
             return context;
         }
 
