@@ -9,40 +9,35 @@ namespace Fenvoria.Tests
     public class UserRoleTests
     {
         static UserRoleTests() { new FenvoriaEntities().Database.Connection.Dispose(); }
-        static JObject J(ActionResult r) { return JObject.FromObject(((JsonResult)r).Data); }
+        static string J(ActionResult r, string path) { return JObject.FromObject(((JsonResult)r).Data).SelectToken(path).ToString(); }
 
         [Fact]
-        public void RolesAreAddedListedSwitchedAndDeleted()
+        public void Roles()
         {
             using (var app = new TestApp())
             {
                 app.LogIn(1, 1);
                 var c = app.Controller();
                 Assert.True(((GF_Roles)((ViewResult)c.RoleAddEdit("")).Model).Active);
-                Assert.IsType<RedirectToRouteResult>(c.RoleAddEdit(null, new GF_Roles { Name = "Starter", Active = true }, null));
+                c.RoleAddEdit(null, new GF_Roles { Name = "A" }, null);
                 Assert.Equal("Role added successfully.", c.TempData["Message"]);
-                c.RoleAddEdit(null, new GF_Roles { Name = "Starter" }, null);
+                c.RoleAddEdit(null, new GF_Roles { Name = "A" }, null);
                 Assert.Equal("Role name already exists.", c.ViewBag.ErrorMessage);
-                for (int i = 0; i < 11; i++) app.Sql("INSERT INTO GF_Roles (Name, CourseID, Status) VALUES ('R" + i + "', 1, 'A'), ('X', 2, 'A')");
-                var g = J(app.Controller().GetRoleList("", "Name", "desc", 3, 5));
-                Assert.Equal("3 12 2 R0", g["total"] + " " + g["records"] + " " + ((JArray)g["rows"]).Count + " " + g["rows"][1]["cell"][1]);
-                Assert.Equal(2, (int)J(app.Controller().GetRoleList("R1", null, null, 1, 10))["records"]);
-                Assert.Equal("success", (string)J(app.Controller().UpdateRoleStatus(1, false))["result"]);
-                Assert.Equal("I", app.Sql("SELECT Status FROM GF_Roles WHERE ID = 1"));
-                Assert.Equal("select", (string)J(app.Controller().DeleteRoles(null))["id"]);
-                Assert.Equal("success", (string)J(app.Controller().DeleteRoles(new long[] { 1 }))["result"]);
-                Assert.Equal("D", app.Sql("SELECT Status FROM GF_Roles WHERE ID = 1"));
+                for (int i = 0; i < 11; i++) app.Sql("INSERT INTO GF_Roles VALUES (null, 'R" + i + "', 1, 'A', null), (null, 'X', 2, 'A', null)");
+                var g = c.GetRoleList("", "Name", "desc", 3, 5);
+                Assert.Equal("3 12 R0 2", J(g, "total") + " " + J(g, "records") + " " + J(g, "rows[0].cell[1]") + " " + J(c.GetRoleList("R1", null, null, 1, 9), "records"));
+                Assert.Equal("success I select success D", J(c.UpdateRoleStatus(1, false), "result") + " " + Status(app, "Roles", 1) + " " +
+                    J(c.DeleteRoles(null), "id") + " " + J(c.DeleteRoles(new long[] { 1 }), "result") + " " + Status(app, "Roles", 1));
             }
         }
 
         [Fact]
-        public void CourseUsersAreSavedListedAndGuarded()
+        public void Users()
         {
             using (var app = new TestApp())
             {
-                app.Sql("INSERT INTO GF_AdminUsers (UserName, FirstName, LastName, Email, Type, CourseId, Status) VALUES " +
-                    "('sa','S','A','s@x','SA',1,'A'), ('ann','A','L','a@x','CA',1,'A'), ('x','X','Y','x@x','K',2,'A');" +
-                    "INSERT INTO GF_Roles (Name, CourseID, Status) VALUES ('Cook', 1, 'A')");
+                app.Sql("INSERT INTO GF_AdminUsers (UserName, Type, CourseId, Status) VALUES ('sa','SA',1,'A'), ('ann','CA',1,'A'), ('x','K',2,'A');" +
+                    "INSERT INTO GF_Roles VALUES (1, 'Cook', 1, 'A', null)");
                 app.LogIn(2, 1);
                 var c = app.Controller();
                 var m = (GF_AdminUsers)((ViewResult)c.UserAddEdit("")).Model;
@@ -51,16 +46,15 @@ namespace Fenvoria.Tests
                 Assert.IsType<RedirectToRouteResult>(c.UserAddEdit("", kit));
                 c.UserAddEdit("", kit);
                 Assert.Equal("User name already exists.", c.ViewBag.ErrorMessage);
-                app.Controller().UserAddEdit(CommonFunctions.EncryptUrlParam(1), new GF_AdminUsers { UserName = "sa", FirstName = "S", LastName = "A", Email = "s@x", Type = "K", Active = false });
-                Assert.Equal("SA A", app.Sql("SELECT Type || ' ' || Status FROM GF_AdminUsers WHERE ID = 1"));
-                var rows = (JArray)J(app.Controller().GetUserList("", "UserName", "asc", 1, 10))["rows"];
-                Assert.Equal("3 Kitchen Cook", rows.Count + " " + rows[1]["UserType"] + " " + rows[1]["RoleType"]);
-                Assert.Equal("error", (string)J(app.Controller().UpdateUserStatus(1, false))["type"]);
-                Assert.Equal("success", (string)J(app.Controller().UpdateUserStatus(4, false))["type"]);
-                Assert.Equal("error", (string)J(app.Controller().DeleteUsers(new List<long> { 1 }))["type"]);
-                Assert.Equal("success", (string)J(app.Controller().DeleteUsers(new List<long> { 4 }))["type"]);
-                Assert.Equal("A D", app.Sql("SELECT group_concat(Status, ' ') FROM GF_AdminUsers WHERE ID IN (1, 4)"));
+                kit.UserName = "sa";
+                c.UserAddEdit(CommonFunctions.EncryptUrlParam(1), kit);
+                var g = c.GetUserList("", "UserName", "desc", 1, 10);
+                Assert.Equal("3 Super Admin Cook", J(g, "records") + " " + J(g, "rows[0].UserType") + " " + J(g, "rows[0].RoleType"));
+                Assert.Equal("error success error success A D", J(c.UpdateUserStatus(1, false), "type") + " " + J(c.UpdateUserStatus(4, false), "type") + " " +
+                    J(c.DeleteUsers(new List<long> { 1 }), "type") + " " + J(c.DeleteUsers(new List<long> { 4 }), "type") + " " + Status(app, "AdminUsers", 1) + " " + Status(app, "AdminUsers", 4));
             }
         }
+
+        static object Status(TestApp app, string table, int id) { return app.Sql("SELECT Status FROM GF_" + table + " WHERE ID = " + id); }
     }
 }

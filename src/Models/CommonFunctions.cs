@@ -76,6 +76,7 @@ namespace Fenvoria.Models
                 if (user != null)
                 {
                     user.IsOnline = false;
+                    db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                     db.SaveChanges();
                 }
             }

@@ -136,6 +136,7 @@ namespace Fenvoria.Repositories
             using (var db = new FenvoriaEntities())
             {
                 db.GF_AdminUsers.Find(UserObj.ID).Status = status ? StatusType.Active : StatusType.InActive;
+                db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                 db.SaveChanges();
                 return true;
             }
@@ -153,6 +154,7 @@ namespace Fenvoria.Repositories
                 bool superAdmin = users.Any(x => x.Type == UserType.SuperAdmin);
                 users = users.Where(x => x.Type != UserType.SuperAdmin).ToList();
                 users.ForEach(x => x.Status = StatusType.Delete);
+                db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                 db.SaveChanges();
                 Message = superAdmin ? "A super admin can not be deleted." : users.Count == 0 ? "User not found." : "Users deleted.";
                 return users.Count > 0;

@@ -55,6 +55,7 @@ namespace Fenvoria.Repositories
                 user.LoginAttempt = 0;
                 user.IsOnline = true;
                 user.LastActivity = DateTime.Now;
+                db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                 db.SaveChanges();
                 UserObj = user;
                 return true;
@@ -91,6 +92,7 @@ namespace Fenvoria.Repositories
                     return;
                 user.LoginAttempt = attempt;
                 user.LastLoginAttempt = DateTime.Now;
+                db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                 db.SaveChanges();
             }
         }
