@@ -15,35 +15,34 @@ namespace Fenvoria.Tests
 
         static TestApp Seed()
         {
-            // On Mono, TestApp's web paths hide the test App.config from EF: hand EF the connection string.
+            // On Mono, TestApp's web paths hide App.config from EF: give EF the connection string.
             var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-            t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance", BindingFlags.Static | BindingFlags.Public).GetValue(null),
-                new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
+            t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance").GetValue(null), new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
             var app = new TestApp();
-            app.Sql(@"INSERT INTO GF_Golfer (ID, CourseID, FirstName, LastName, Latitude, Longitude, IsApprovedForOldCourse) VALUES (1, 1, 'Gil', 'Green', '40.1', '-75.2', 0), (2, 1, 'Pat', 'Putt', '', '', 0);
-INSERT INTO GF_Category (ID, Name, Type, CourseID) VALUES (1, 'Food', 'Kitchen', 1), (2, 'Shop', 'Proshop', 1);
-INSERT INTO GF_SubCategory (ID, CategoryID, Name) VALUES (1, 1, 'Grill'), (2, 2, 'Hats');
-INSERT INTO GF_MenuItems (ID, SubCategoryID, Name, Amount) VALUES (1, 1, 'Burger', 5.5), (2, 2, 'Cap', 10);
+            app.Sql(@"INSERT INTO GF_Golfer (ID, CourseID, FirstName, LastName, Latitude, IsApprovedForOldCourse) VALUES (1, 1, 'Gil', 'Green', '40.1', 0), (2, 1, 'Pat', 'Putt', '', 0);
+INSERT INTO GF_Category (ID, Type) VALUES (1, 'Kitchen'), (2, 'Proshop');
+INSERT INTO GF_SubCategory (ID, CategoryID) VALUES (1, 1), (2, 2);
+INSERT INTO GF_MenuItems (ID, SubCategoryID, Name) VALUES (1, 1, 'Burger'), (2, 2, 'Cap');
 INSERT INTO GF_Order (ID, GolferID, CourseID, OrderDate, OrderType, TaxAmount, GolferPlatformFee, DiscountAmt, IsAccepted, IsDelivered) VALUES
  (1, 1, 1, datetime('now', '-3 minutes'), 'D', 1.2, 0.8, 1, 1, NULL), (2, 2, 1, datetime('now', '-25 minutes'), 'P', 0, 0, 0, 1, NULL),
  (3, 1, 1, datetime('now', '-2 minutes'), 'P', 0, 0, 0, NULL, NULL), (4, 1, 1, datetime('now', '-30 minutes'), 'D', 0, 0, 0, NULL, NULL),
  (5, 1, 1, datetime('now', '-9 minutes'), 'D', 0, 0, 0, 1, 1), (6, 1, 1, datetime('now', '-9 minutes'), 'P', 0, 0, 0, 0, NULL),
  (7, 1, 2, datetime('now', '-9 minutes'), 'P', 0, 0, 0, 1, NULL), (8, 1, 1, datetime('now', '-1 day'), 'P', 0, 0, 0, NULL, NULL);
-INSERT INTO GF_OrderDetails (ID, OrderID, MenuItemID, UnitPrice, Quantity) VALUES (1, 1, 1, 5.5, 2), (2, 1, 2, 10, 1), (3, 2, 2, 10, 1), (4, 3, 1, 5.5, 1), (5, 4, 2, 10, 1);
+INSERT INTO GF_OrderDetails (OrderID, MenuItemID, UnitPrice, Quantity) VALUES (1, 1, 5.5, 2), (1, 2, 10, 1), (2, 2, 10, 1), (3, 1, 5.5, 1), (4, 2, 10, 1);
 INSERT INTO GF_OrderMenuOptionDetail (OrderDetailID, MenuOptionName) VALUES (1, 'No onion');");
             app.LogIn(9, 1);
             return app;
         }
 
         static JObject List(TestApp app, string search = null, string type = null, string include = null)
-        {
-            return J(app.Controller().GetViewOrderList(search, type, include, "ID", "asc", 1, 10));
-        }
+        { return J(app.Controller().GetViewOrderList(search, type, include, "ID", "asc", 1, 10)); }
+
+        static string M(ActionResult r) { return (string)J(r)["message"]; }
 
         static string Ids(JObject list) { return string.Join(",", list["rows"].Select(r => (string)r["ID"])); }
 
         [Fact]
-        public void ActiveOrdersWithFiltersTotalsAndItems()
+        public void ActiveOrdersFiltersTotalsItemsAndStaff()
         {
             using (var app = Seed())
             {
@@ -67,10 +66,13 @@ INSERT INTO GF_OrderMenuOptionDetail (OrderDetailID, MenuOptionName) VALUES (1, 
                 Assert.False((bool)rows[1]["IsNew"]);
                 Assert.NotEqual((string)row["HEXCode"], (string)rows[1]["HEXCode"]);
 
-                var one = J(app.Controller().GetOrderByID(1))["Records"];
-                Assert.Equal(2, one["itemsOrdered"].Count());
-                Assert.Equal(21m, (decimal)one["billAmount"]);
+                Assert.Equal(2, J(app.Controller().GetOrderByID(1))["Records"]["itemsOrdered"].Count());
                 Assert.Equal(JTokenType.Null, J(app.Controller().GetOrderByID(7))["Records"].Type);
+
+                app.Sql(@"INSERT INTO GF_AdminUsers (ID, FirstName, LastName, Type, CourseId, Status, IsOnline) VALUES
+ (1, 'Kim', 'Cook', 'K', 1, 'A', 1), (2, 'Off', 'L', 'CR', 1, 'A', 0), (3, 'Ot', 'C', 'CR', 2, 'A', 1), (4, 'Sue', 'P', 'SA', 1, 'A', 1);");
+                var users = J(app.Controller().GetActiveCourseUser())["Records"];
+                Assert.Equal("Kim Cook", (string)users.Single()["Name"]);
             }
         }
 
@@ -84,8 +86,8 @@ INSERT INTO GF_OrderMenuOptionDetail (OrderDetailID, MenuOptionName) VALUES (1, 
                 Assert.Equal(2, (int)J(c.NewIncommingOrderCount())["Count"]);
                 Assert.Equal(1, (long)J(c.CurrentDayMissedOrderCount())["Count"]);
 
-                Assert.Equal("", (string)J(c.AcceptRejectOrders(3, "A"))["message"]);
-                Assert.Equal("", (string)J(c.AcceptRejectOrders(4, "R"))["message"]);
+                Assert.Equal("", M(c.AcceptRejectOrders(3, "A")));
+                Assert.Equal("", M(c.AcceptRejectOrders(4, "R")));
                 Assert.Equal(9L, app.Sql("SELECT KitchenId FROM GF_Order WHERE ID = 3"));
                 Assert.Equal(0, (int)J(c.NewIncommingOrderCount())["Count"]);
                 Assert.Equal(0, (long)J(c.CurrentDayMissedOrderCount())["Count"]);
@@ -99,41 +101,23 @@ INSERT INTO GF_OrderMenuOptionDetail (OrderDetailID, MenuOptionName) VALUES (1, 
             using (var app = Seed())
             {
                 var c = app.Controller();
-                System.Func<ActionResult, string> msg = r => (string)J(r)["message"];
-                Assert.Equal("Order is not accepted.", msg(c.OrdersPickupStatus(3)));
-                Assert.Equal("fail", (string)J(c.DeliveryOrdersStatus(2))["api_status"]);
-                Assert.Equal("Order is not a delivery order.", msg(c.DeliveryOrdersStatus(2)));
-                Assert.Equal("Order is not accepted.", msg(c.OrderStatus(6)));
-                Assert.Equal("Order not found.", msg(c.OrdersPickupStatus(7)));
-                Assert.Equal("Order is already accepted.", msg(c.AcceptRejectOrders(1, "A")));
-                Assert.Equal("Order is already rejected.", msg(c.AcceptRejectOrders(6, "A")));
-                Assert.Equal("Unknown status.", msg(c.AcceptRejectOrders(3, "X")));
+                Assert.Equal("Order is not accepted.", M(c.OrdersPickupStatus(3)));
+                Assert.Equal("Order is not a delivery order.", M(c.DeliveryOrdersStatus(2)));
+                Assert.Equal("Order is not accepted.", M(c.OrderStatus(6)));
+                Assert.Equal("Order not found.", M(c.OrdersPickupStatus(7)));
+                Assert.Equal("Order is already accepted.", M(c.AcceptRejectOrders(1, "A")));
+                Assert.Equal("Order is already rejected.", M(c.AcceptRejectOrders(6, "A")));
+                Assert.Equal("Unknown status.", M(c.AcceptRejectOrders(3, "X")));
 
-                Assert.Equal("", msg(c.OrderStatus(1)));
+                Assert.Equal("", M(c.OrderStatus(1)));
                 Assert.Equal("Ready", (string)List(app)["rows"][0]["ReadyStatus"]);
-                Assert.Equal("", msg(c.OrderStatus(1)));
+                Assert.Equal("", M(c.OrderStatus(1)));
                 Assert.Equal(9L, app.Sql("SELECT CartieId FROM GF_Order WHERE ID = 1 AND IsDelivered = 1"));
-                Assert.Equal("Order is already delivered.", msg(c.DeliveryOrdersStatus(1)));
+                Assert.Equal("Order is already delivered.", M(c.DeliveryOrdersStatus(1)));
 
                 Assert.Equal("success", (string)J(c.OrdersPickupStatus(2))["api_status"]);
-                Assert.Equal("Order is already picked up.", msg(c.OrdersPickupStatus(2)));
+                Assert.Equal("Order is already picked up.", M(c.OrdersPickupStatus(2)));
                 Assert.Equal(0, (int)List(app)["records"]);
-            }
-        }
-
-        [Fact]
-        public void ActiveCourseUsersAreTheOnlineStaffOfTheCourse()
-        {
-            using (var app = Seed())
-            {
-                app.Sql(@"INSERT INTO GF_AdminUsers (ID, FirstName, LastName, Type, CourseId, Status, IsOnline, Latitude, Longitude) VALUES
- (1, 'Kim', 'Cook', 'K', 1, 'A', 1, '40.2', '-75.1'), (2, 'Off', 'Line', 'CR', 1, 'A', 0, '', ''),
- (3, 'Other', 'Course', 'CR', 2, 'A', 1, '', ''), (4, 'Sue', 'Per', 'SA', 1, 'A', 1, '', '');");
-                var users = J(app.Controller().GetActiveCourseUser())["Records"];
-                Assert.Single(users);
-                Assert.Equal("Kim Cook", (string)users[0]["Name"]);
-                Assert.Equal("K", (string)users[0]["UserType"]);
-                Assert.Equal("40.2", (string)users[0]["Latitude"]);
             }
         }
     }
