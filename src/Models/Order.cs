@@ -17,6 +17,7 @@ namespace Fenvoria.Models
         /// <summary>A new order of today that nobody accepted within these minutes is missed.</summary>
         public const int MissedMinutes = 10;
 
+        /// <summary>UTC now without a kind, so that SQLite compares it with the stored dates as plain text.</summary>
         private static DateTime Now
         {
             get { return DateTime.SpecifyKind(DateTime.UtcNow, DateTimeKind.Unspecified); }
