@@ -281,9 +281,9 @@ namespace Fenvoria.Controllers
                     string title = HttpUtility.HtmlEncode(i.Admin_Name.Replace("\"", "")) + "<br>" + currentHole + "<br>" + actualTime;
                     string golferName = HttpUtility.HtmlEncode(i.Admin_Name.Replace(" ", ""));
                     if (jsonData == "")
-                        jsonData = "{\"golfers\":[{\"Title\": \"" + title + "\",\"Id\": " + i.Id + ", \"Name\": " + golferName + ", \"lat\": " + i.Admin_Latitude + ", \"lng\": " + i.Admin_Longitude + ", \"type\": " + pintype + " }";
+                        jsonData = "{\"golfers\":[{\"Title\": \"" + title + "\",\"Id\": " + i.Id + ", \"Name\": \"" + golferName + "\", \"lat\": " + i.Admin_Latitude + ", \"lng\": " + i.Admin_Longitude + ", \"type\": \"" + pintype + "\" }";
                     else
-                        jsonData = jsonData + ",{\"Title\": \"" + title + "\",\"Id\": " + i.Id + ", \"Name\": " + golferName + ", \"lat\": " + i.Admin_Latitude + ", \"lng\": " + i.Admin_Longitude + ", \"type\": " + pintype + " }";
+                        jsonData = jsonData + ",{\"Title\": \"" + title + "\",\"Id\": " + i.Id + ", \"Name\": \"" + golferName + "\", \"lat\": " + i.Admin_Latitude + ", \"lng\": " + i.Admin_Longitude + ", \"type\": \"" + pintype + "\" }";
                 }
                 jsonData = jsonData + "]}";
                 ViewBag.viewGolferLength = golferslist.Count();

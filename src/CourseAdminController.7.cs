@@ -177,7 +177,7 @@ namespace Fenvoria.Controllers
                         jsonString = "{\"golfers\":[" +
                            "{\"Title\": \"" + strTitle + "\"," +
                            "\"Id\": " + golfer.Id + ", " +
-                           "\"Name\": " + golfer.Admin_Name.Replace(" ", "") + ", " +
+                           "\"Name\": \"" + golfer.Admin_Name.Replace(" ", "") + "\", " +
                            "\"lat\": " + golfer.Admin_Latitude + ", " +
                            "\"lng\": " + golfer.Admin_Longitude + ", " +
                            "\"type\": \"" + pinType + "\" }";
@@ -186,7 +186,7 @@ namespace Fenvoria.Controllers
                     {
                         jsonString = jsonString + ",{\"Title\": \"" + strTitle + "\"," +
                                "\"Id\": " + golfer.Id + ", " +
-                               "\"Name\": " + golfer.Admin_Name.Replace(" ", "") + ", " +
+                               "\"Name\": \"" + golfer.Admin_Name.Replace(" ", "") + "\", " +
                                "\"lat\": " + golfer.Admin_Latitude + ", " +
                                "\"lng\": " + golfer.Admin_Longitude + ", " +
                                "\"type\": \"" + pinType + "\" }";

@@ -163,10 +163,10 @@ namespace Fenvoria.Models
 
     public static class ConfigClass
     {
-        /// <summary>Base URL of the golfer API service (setting GolferApiService).</summary>
+        /// <summary>Base URL of the golfer API service (setting GolferApiService; the environment variable GOLFER_API_SERVICE overrides it).</summary>
         public static string GolferApiService
         {
-            get { return ConfigurationManager.AppSettings["GolferApiService"]; }
+            get { return Environment.GetEnvironmentVariable("GOLFER_API_SERVICE") ?? ConfigurationManager.AppSettings["GolferApiService"]; }
         }
 
         public static int MessageListingPageSize

@@ -22,7 +22,54 @@ namespace Fenvoria.Models
             }
         }
 
-        public List<GolfersWithOrders> GetGolferByCourseIdList(string courseId, string searchText, string sidx, string sord, int page, int rows, out int totalRecords) { throw new NotImplementedException(); }
-        public List<OnLineUsers> GetOnlineGolferListByCourseIdList(string courseId, long userId, string golferId, string type, string status, string searchText, string sidx, string sord, int page, int rows, out int totalRecords) { throw new NotImplementedException(); }
+        /// <summary>
+        /// The course's golfers that have a position (name, e-mail, position, number of orders): searched by name or
+        /// e-mail, sorted by sidx (a column of the row, by name when none), page 0 or rows 0 = all.
+        /// </summary>
+        public List<GolfersWithOrders> GetGolferByCourseIdList(string courseId, string searchText, string sidx, string sord, int page, int rows, out int totalRecords)
+        {
+            long course = Convert.ToInt64(courseId);
+            using (var db = new FenvoriaEntities())
+            {
+                var list = db.GF_Golfer.Where(x => x.CourseID == course && x.Status != StatusType.Delete && x.Latitude != null && x.Latitude != "" && x.Longitude != null && x.Longitude != "")
+                    .Select(x => new GolfersWithOrders { Id = x.ID, Admin_Name = x.FirstName + " " + x.LastName, Email = x.Email, Admin_Latitude = x.Latitude, Admin_Longitude = x.Longitude, OrderCount = db.GF_Order.Count(o => o.GolferID == x.ID) })
+                    .ToList();
+                return Page(list.Where(x => Matches(searchText, x.Admin_Name, x.Email)), sidx, sord, page, rows, out totalRecords);
+            }
+        }
+
+        /// <summary>
+        /// The course's golfers (one when golferId is not "0") as the message center lists them: Type "Online" or
+        /// "Offline" (type filter: none = online ones, "All" = all, else that type), Status the account status
+        /// (status filter: its tag A or I).
+        /// </summary>
+        public List<OnLineUsers> GetOnlineGolferListByCourseIdList(string courseId, long userId, string golferId, string type, string status, string searchText, string sidx, string sord, int page, int rows, out int totalRecords)
+        {
+            long course = Convert.ToInt64(courseId), golfer = Convert.ToInt64(string.IsNullOrEmpty(golferId) ? "0" : golferId);
+            type = string.IsNullOrEmpty(type) ? "Online" : type;
+            using (var db = new FenvoriaEntities())
+            {
+                var list = db.GF_Golfer.Where(x => x.CourseID == course && x.Status != StatusType.Delete && (golfer == 0 || x.ID == golfer)
+                        && (string.IsNullOrEmpty(status) || x.Status == status)).ToList()
+                    .Select(x => new OnLineUsers { Id = x.ID, Name = x.FirstName + " " + x.LastName, Email = x.Email, Type = x.IsOnline == true ? "Online" : "Offline", Status = x.Status == StatusType.Active ? "Active" : "Inactive" })
+                    .Where(x => (type == "All" || x.Type == type) && Matches(searchText, x.Name, x.Email));
+                return Page(list, sidx, sord, page, rows, out totalRecords);
+            }
+        }
+
+        private static bool Matches(string searchText, params string[] values)
+        {
+            return string.IsNullOrEmpty(searchText) || values.Any(v => v != null && v.IndexOf(searchText, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        /// <summary>The rows sorted by the property sidx (desc when sord is "desc") and paged; page 0 or rows 0 = all.</summary>
+        private static List<T> Page<T>(IEnumerable<T> list, string sidx, string sord, int page, int rows, out int totalRecords)
+        {
+            var property = typeof(T).GetProperty(sidx ?? "") ?? typeof(T).GetProperties()[1];
+            var sorted = sord == "desc" ? list.OrderByDescending(x => property.GetValue(x)) : list.OrderBy(x => property.GetValue(x));
+            var all = sorted.ToList();
+            totalRecords = all.Count;
+            return page <= 0 || rows <= 0 ? all : all.Skip((page - 1) * rows).Take(rows).ToList();
+        }
     }
 }
