@@ -38,6 +38,7 @@ namespace Fenvoria.Models
                 return;
             using (var db = new FenvoriaEntities())
             {
+                db.Configuration.ValidateOnSaveEnabled = false; // only IsOnline changes: a user's incomplete profile must not keep it online
                 foreach (var user in db.GF_AdminUsers.Where(x => x.CourseId == courseId && x.IsOnline == true && (x.LastActivity == null || x.LastActivity < limit)))
                     user.IsOnline = false;
                 db.SaveChanges();
