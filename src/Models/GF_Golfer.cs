@@ -32,7 +32,7 @@ namespace Fenvoria.Models
             using (var db = new FenvoriaEntities())
             {
                 var list = db.GF_Golfer.Where(x => x.CourseID == course && x.Status != StatusType.Delete && x.Latitude != null && x.Latitude != "" && x.Longitude != null && x.Longitude != "")
-                    .Select(x => new GolfersWithOrders { Id = x.ID, Admin_Name = x.FirstName + " " + x.LastName, Email = x.Email, Admin_Latitude = x.Latitude, Admin_Longitude = x.Longitude, OrderCount = db.GF_Order.Count(o => o.GolferID == x.ID) })
+                    .Select(x => new GolfersWithOrders { Id = x.ID, Admin_Name = (x.FirstName ?? "") + " " + (x.LastName ?? ""), Email = x.Email, Admin_Latitude = x.Latitude, Admin_Longitude = x.Longitude, OrderCount = db.GF_Order.Count(o => o.GolferID == x.ID) })
                     .ToList();
                 return Page(list.Where(x => Matches(searchText, x.Admin_Name, x.Email)), sidx, sord, page, rows, out totalRecords);
             }
