@@ -1,12 +1,9 @@
 using System;
-using System.Configuration;
-using System.Data.Entity;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using System.Web.Mvc;
 using Fenvoria.Models;
@@ -21,10 +18,6 @@ namespace Fenvoria.Tests
 
         static TestApp Course()
         {
-            // Mono: TestApp's web paths hide App.config
-            var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-            t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance", BindingFlags.Static | BindingFlags.Public).GetValue(null),
-                new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
             var app = new TestApp();
             app.Sql("INSERT INTO GF_Golfer (CourseID, FirstName, LastName, IsOnline, LastActivity, Latitude, Longitude, IsApprovedForOldCourse, Status) VALUES " +
                 "(1, 'Ann', 'Lee', 1, datetime(), '40', '-75', 0, 'A'), (1, 'Bob', 'Ray', 1, datetime('now','-10 minutes'), '40', '-75', 0, 'A')," +
@@ -34,7 +27,6 @@ namespace Fenvoria.Tests
                 "(3, 1, 5, 'Red', datetime('now','-20 minutes')), (4, 1, 7, 'Red', datetime('now','-40 minutes')), (1, 1, 9, 'Red', datetime('now','-2 days'));");
             app.Request("http://127.0.0.1/CourseAdmin/ViewGolfersOnMap", "");
             app.LogIn(1, 1);
-            ConfigurationManager.AppSettings["UserAutoLogoutSchedularMinutes"] = "15";
             return app;
         }
 

@@ -11,7 +11,6 @@ namespace Fenvoria.Tests
     public class LoginTests
     {
         // EF reads its config once: before a request sets Mono's web config.
-        static LoginTests() { try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } }
 
         const string U = "INSERT INTO GF_AdminUsers (UserName, Password, Type, RoleId, CourseId, Status, IsOnline) VALUES ";
 

@@ -1,7 +1,4 @@
-using System.Configuration;
-using System.Data.Entity;
 using System.Linq;
-using System.Reflection;
 using System.Web.Mvc;
 using Fenvoria.Models;
 using Newtonsoft.Json.Linq;
@@ -15,9 +12,6 @@ namespace Fenvoria.Tests
 
         static TestApp Seed()
         {
-            // On Mono, TestApp's web paths hide App.config from EF: give EF the connection string.
-            var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-            t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance").GetValue(null), new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
             var app = new TestApp();
             app.Sql(@"INSERT INTO GF_Golfer (ID, CourseID, FirstName, LastName, Latitude, IsApprovedForOldCourse) VALUES (1, 1, 'Gil', 'Green', '40.1', 0), (2, 1, 'Pat', 'Putt', '', 0);
 INSERT INTO GF_Category (ID, Type) VALUES (1, 'Kitchen'), (2, 'Proshop');

@@ -8,7 +8,6 @@ namespace Fenvoria.Tests
 {
     public class UserRoleTests
     {
-        static UserRoleTests() { try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } }
         static string J(ActionResult r, string path) { return JObject.FromObject(((JsonResult)r).Data).SelectToken(path).ToString(); }
 
         [Fact]
