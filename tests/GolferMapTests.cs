@@ -38,6 +38,10 @@ namespace Fenvoria.Tests
                 var pins = JObject.Parse((string)((ViewResult)app.Controller().ViewGolfersOnMap()).ViewBag.viewEmployee)["golfers"].Select(g => g["Name"] + ":" + g["type"]);
                 Assert.Equal("AnnLee:blue,BobRay:green,CyOrr:orange,DiRed:red", string.Join(",", pins));
 
+                app.Sql("INSERT INTO GF_AdminUsers (UserName, FirstName, CourseId, IsOnline, Status, Type) VALUES ('ann', 'Ann', 1, 1, 'A', 'CA'), ('kit', 'Kit', 1, 1, 'A', 'K')");
+                var refreshed = JObject.Parse((string)Data(app.Controller().RefreshGolfersOnMap())["golfers"])["golfers"].Select(g => g["Name"] + ":" + g["type"]);
+                Assert.Equal("AnnLee:blue,BobRay:green,CyOrr:orange,DiRed:red,Kit:K", string.Join(",", refreshed));
+
                 app.Sql("INSERT INTO GF_CourseBuilder (ID, CourseID, CoordinateType) VALUES (3, 1, 'O'); INSERT INTO GF_CourseBuilderHolesDetail (CourseBuilderID, HoleNumber, DragItemType) VALUES (3, 1, 'T')");
                 var hole = Data(app.Controller().GetCourseHoleDetails())["golfers"].Single();
                 Assert.Equal("Hole Number: 1 Tee", hole["detail"] + " " + hole["dragItemType"]);
