@@ -207,7 +207,11 @@ namespace Fenvoria.Controllers
 				reso2.validationErrors = repo2.SaveChanges();
 			}
 			else
+			{
+				model.ID = ob2.ID;
 				repo2.Update(model);
+				reso2.validationErrors = repo2.SaveChanges();
+			}
 			return Json(reso2, JsonRequestBehavior.AllowGet);
 
 		}
@@ -763,7 +767,30 @@ namespace Fenvoria.Controllers
 		/// </summary>
 		private void ApproveMessage(int type)
 		{
-			throw new NotImplementedException();
+			try
+			{
+				string text = "Your account has been approved.";
+				if (type == 0)
+				{
+					GF_SMTPSettings smtp = new Repositories.Templates().GetSMTPSettings(CurrentUser.CourseID ?? LoginInfo.CourseId).First();
+					using (var client = new System.Net.Mail.SmtpClient(smtp.SMTPHost, smtp.SMTPPort))
+					{
+						client.EnableSsl = smtp.EnableSsl || smtp.EnableTls;
+						if (!string.IsNullOrEmpty(smtp.SMTPUserName))
+							client.Credentials = new System.Net.NetworkCredential(smtp.SMTPUserName, smtp.SMTPPassword);
+						client.Send(new System.Net.Mail.MailMessage(smtp.FromEmail, CurrentUser.Email, "Account approved", text));
+					}
+				}
+				else
+				{
+					Db.GF_Messages.Add(new GF_Messages { MsgFrom = LoginInfo.UserId, MsgTo = CurrentUser.ID, Message = text, IsMessagesToGolfer = true, CreatedDate = DateTime.UtcNow });
+					Db.SaveChanges();
+				}
+			}
+			catch (Exception e)
+			{
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
+			}
 		}
 
 		public ActionResult AdminSetting()
