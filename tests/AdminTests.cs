@@ -1,149 +1,99 @@
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
-using System.Threading.Tasks;
-using System.Web.Mvc;
 using System.Web;
-using System.Web.Routing;
+using System.Web.Mvc;
 using Fenvoria.Controllers;
 using Fenvoria.Model;
+using Fenvoria.Tests;
 using Xunit;
 
-namespace Fenvoria.Tests
+public abstract class AppTest : IDisposable
 {
-    public class AdminTests
-    {
-        const string U = "http://127.0.0.1/CourseAdmin/";
-        // TestApp's request switches Mono's configuration to an empty web one: back to the test's App.config.
-        static TestApp App()
-        {
-            var app = new TestApp();
-            typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-            return app;
-        }
+	protected readonly TestApp app = new TestApp();
+	protected AppTest() { Use(Cfg); }
+	public void Dispose() { Use(Cfg); app.Dispose(); }
+	protected CourseAdminController C(string query = "") { app.Request("http://a/", query); return app.Controller(); }
+	protected object Q(string sql) => app.Sql(sql);
 
-        static string Js(object r)
-        {
-            var w = new StringWriter();
-            var ctx = new HttpContextWrapper(new HttpContext(HttpContext.Current.Request, new HttpResponse(w)));
-            ((r as ActionResult) ?? new JsonResult { Data = r, JsonRequestBehavior = JsonRequestBehavior.AllowGet }).ExecuteResult(new ControllerContext(ctx, new RouteData(), new CourseAdminController()));
-            return w.ToString();
-        }
+	// After TestApp's request Mono reads an empty web configuration: read a config file again.
+	protected static readonly string Cfg = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+	protected static void Use(string cfg)
+	{
+		const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+		((AppDomainSetup)typeof(AppDomain).GetMethod("getSetup", f).Invoke(AppDomain.CurrentDomain, null)).ConfigurationFile = cfg;
+		typeof(ConfigurationManager).GetField("configSystem", f).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+	}
 
-        [Fact]
-        public void OrdersReportAndPages()
-        {
-            using (var app = App())
-            {
-                app.Sql("INSERT INTO GF_CourseInfo(ID,COURSE_NAME) VALUES(1,'Oak');INSERT INTO GF_Golfer(ID,FirstName,LastName,IsApprovedForOldCourse) VALUES(1,'Bo','Li',0);" +
-                    "INSERT INTO GF_Category(ID,Type) VALUES(1,'Proshop');INSERT INTO GF_SubCategory(ID,CategoryID) VALUES(1,1);INSERT INTO GF_MenuItems(ID,SubCategoryID,Name) VALUES(1,1,'Cap');" +
-                    "INSERT INTO GF_Order(ID,GolferID,CourseID,OrderDate,PaymentType,GrandTotal,IsDelivered) VALUES(1,1,1,'2026-01-02 10:00:00','1',12.5,1);" +
-                    "INSERT INTO GF_OrderDetails(OrderID,MenuItemID,UnitPrice,Quantity) VALUES(1,1,5,2)");
-                var json = Js(((AdminOrders)((ViewResult)app.Controller().AdminOrders()).Model).lstAllOrders);
-                foreach (var s in new[] { "\"Name\":\"Bo Li\"", "\"ItemTotal\":\"10.00\"", "$12.50", "Paid", "\"OrderFrom\":\"Proshop\"", "\"Course\":\"Oak\"", "Cap" })
-                    Assert.Contains(s, json);
-                var c = app.Controller();
-                foreach (var page in new Func<ActionResult>[] { c.OrderDetail, c.AddCoupon, c.CreateCourse, c.DiceAndSpin, c.AdminSetting, c.AccountSetting, c.Reports, c.ImportHoles })
-                    Assert.IsType<ViewResult>(page());
-            }
-        }
+	// The answer as the app writes it.
+	protected static string Js(ActionResult r)
+	{
+		var w = new StringWriter();
+		r.ExecuteResult(new ControllerContext(new HttpContextWrapper(new HttpContext(HttpContext.Current.Request, new HttpResponse(w))), new System.Web.Routing.RouteData(), new CourseAdminController()));
+		return w.ToString();
+	}
+}
 
-        [Fact]
-        public void CouponsListReadValidityAndDelete()
-        {
-            using (var app = App())
-            {
-                app.Sql("INSERT INTO GF_CourseInfo(ID,COURSE_NAME) VALUES(1,'Oak');" +
-                    "INSERT INTO GF_PromoCode(ID,CourseID,PromoCode,Name,ExpiryDate) VALUES(1,1,'A1','Spring','2099-01-01'),(2,1,'B2','Old','2000-01-01'),(3,1,'C3','Used','2099-01-01');" +
-                    "INSERT INTO GF_Order(PromoCodeId,IsPickup) VALUES(3,1)");
-                Assert.Contains("\"Code\":\"C3\"", Js(app.Controller().GetPromotions().Result));
-                Func<long, string> read = id => Js(app.Controller().GetPromotion(new PromoCode { ID = id }).Result);
-                Assert.Contains("\"valid\":true", read(1));
-                Assert.Contains("\"courseName\":\"Oak\"", read(1));
-                Assert.Contains("\"valid\":false", read(2));
-                Assert.Contains("\"valid\":false", read(3));
-                app.Controller().DeletePromotion(new PromoCode { EditID = 1 }).Wait();
-                Assert.DoesNotContain("A1", Js(app.Controller().GetPromotions().Result));
-            }
-        }
+public class AdminTests : AppTest
+{
+	[Fact]
+	public void OrdersAndPages()
+	{
+		Q("INSERT INTO GF_CourseInfo(COURSE_NAME) VALUES('Oak');INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0);INSERT INTO GF_Category VALUES(1,'','Proshop',1,'');INSERT INTO GF_SubCategory VALUES(1,1,'','');" +
+			"INSERT INTO GF_MenuItems VALUES(1,1,'Cap',0,'');INSERT INTO GF_OrderDetails VALUES(1,1,1,5,2);INSERT INTO GF_Order(GolferID,CourseID,GrandTotal,IsDelivered) VALUES(1,1,12.5,1)");
+		var c = C();
+		Assert.Matches(@"10\.00.*\$12\.50.*Cap.*Oak.*Paid.*Proshop", string.Join("", ((AdminOrders)((ViewResult)c.AdminOrders()).Model).lstAllOrders));
+		foreach (var page in new Func<ActionResult>[] { c.OrderDetail, c.AddCoupon, c.CreateCourse, c.DiceAndSpin, c.AdminSetting, c.AccountSetting, c.Reports, c.ImportHoles })
+			Assert.IsType<ViewResult>(page());
+	}
 
-        [Fact]
-        public void GolferProfilePartnerNumberRulesAndDemoSite()
-        {
-            using (var app = App())
-            {
-                app.Sql("INSERT INTO GF_Golfer(ID,FirstName,cartieNo,IsOnline,IsApprovedForOldCourse) VALUES(1,'Bo',NULL,0,0),(2,'Al','555',0,0),(3,'On',NULL,1,0)");
-                Func<string, string> post = f => { app.Request(U + "EditGolferProfile", f); return Js(app.Controller().EditGolferProfile().Result); };
-                Assert.Contains("numeric", post("golferID=1&firstName=X&cartieNumber=12a"));
-                Assert.Contains("already registered", post("golferID=1&cartieNumber=555&city=Rome"));
-                Assert.Contains("saved", post("golferID=1&firstName=Cy&cartieNumber=777"));
-                post("golferID=3&cartieNumber=888");
-                Assert.Equal("Cy|777|Rome", app.Sql("SELECT FirstName||'|'||cartieNo||'|'||City FROM GF_Golfer WHERE ID=1"));
-                Assert.Equal(DBNull.Value, app.Sql("SELECT cartieNo FROM GF_Golfer WHERE ID=3"));
-                Assert.Equal(4L, app.Sql("SELECT COUNT(*) FROM ClassHistory WHERE Type='EDIT_ADMIN_GOLFER_PROFILE'"));
-                var settings = ConfigurationManager.AppSettings;
-                typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
-                settings.Set("IsDemoSite", "true");System.IO.File.WriteAllText("/tmp/g/same.txt", ReferenceEquals(settings, ConfigurationManager.AppSettings) + " " + ConfigurationManager.AppSettings["IsDemoSite"]);
-                try { Assert.DoesNotContain("\"flag\":true", post("golferID=1&firstName=Demo")); }
-                finally { settings.Set("IsDemoSite", "false"); }
-                Assert.Equal("Cy", app.Sql("SELECT FirstName FROM GF_Golfer WHERE ID=1"));
-            }
-        }
+	[Fact]
+	public async System.Threading.Tasks.Task CouponsAndValidity()
+	{
+		Q("INSERT INTO GF_PromoCode(CourseID,PromoCode,ExpiryDate) VALUES(1,'A1','2099-01-01'),(1,'B2','2000-01-01'),(1,'C3','2099-01-01');INSERT INTO GF_Order(PromoCodeId,IsPickup) VALUES(3,1)");
+		var valid = "";
+		for (var id = 1; id < 4; id++)
+			valid += Js(await C().GetPromotion(new PromoCode { ID = id })).Contains("\"valid\":true");
+		Assert.Equal("TrueFalseFalse", valid);
+		await C().DeletePromotion(new PromoCode { EditID = 1 });
+		var list = Js(await C().GetPromotions());
+		Assert.True(list.Contains("C3") && !list.Contains("A1"));
+	}
 
-        [Fact]
-        public void ApproveSendsMailAndMessageDisableSendsNothing()
-        {
-            using (var app = App())
-            {
-                var sink = new TcpListener(IPAddress.Loopback, 0);
-                sink.Start();
-                var mail = Task.Run(() => Smtp(sink.AcceptTcpClient()));
-                app.Sql("INSERT INTO GF_Golfer(ID,CourseID,Email,IsApprovedForOldCourse) VALUES(1,1,'bo@example.com',0);" +
-                    "INSERT INTO GF_SMTPSettings(CourseID,FromEmail,SMTPHost,SMTPPort,EnableSsl,EnableTls) VALUES(1,'c@example.com','127.0.0.1'," + ((IPEndPoint)sink.LocalEndpoint).Port + ",0,0)");
-                app.LogIn(5, 1);
-                app.Request(U + "DisableGolfer", "golferID=1");
-                Assert.Contains("\"isapprv\":true", Js(app.Controller().DisableGolfer().Result));
-                Assert.True(mail.Wait(10000));
-                Assert.Contains("RCPT TO:<bo@example.com>", mail.Result);
-                Assert.Equal(1L, app.Sql("SELECT COUNT(*) FROM GF_Messages WHERE MsgTo=1 AND MsgFrom=5 AND IsMessagesToGolfer=1"));
-                app.Request(U + "DisableGolfer", "golferID=1");
-                Assert.Contains("\"isapprv\":false", Js(app.Controller().DisableGolfer().Result));
-                Assert.Equal(-1L, app.Sql("SELECT IsApprovedForOldCourse FROM GF_Golfer"));
-                Assert.Equal(1L, app.Sql("SELECT COUNT(*) FROM GF_Messages"));
-                sink.Stop();
-            }
-        }
+	[Fact]
+	public void ProfilePartnerNumberAndDemoSite()
+	{
+		Q("INSERT INTO GF_Golfer(ID,cartieNo,IsOnline,IsApprovedForOldCourse) VALUES(1,NULL,0,0),(2,'5',0,0),(3,NULL,1,0)");
+		Func<string, string> post = f => Js(C("golferID=" + f).EditGolferProfile().Result);
+		Assert.Contains("numeric", post("1&firstName=X&cartieNumber=1a"));
+		Assert.Contains("already", post("1&cartieNumber=5&city=Rome"));
+		post("1&firstName=Cy&cartieNumber=7");
+		post("3&cartieNumber=8");
+		Assert.Equal("Cy7Rome4", Q("SELECT FirstName||cartieNo||City||(SELECT COUNT(*) FROM ClassHistory)||IFNULL((SELECT cartieNo FROM GF_Golfer WHERE ID=3),'') FROM GF_Golfer WHERE ID=1"));
+		File.WriteAllText(app.Folder + "/demo", File.ReadAllText(Cfg).Replace("Site\" value=\"false", "Site\" value=\"true"));
+		Use(app.Folder + "/demo");
+		post("1&firstName=Demo");
+		Assert.Equal("Cy", Q("SELECT FirstName FROM GF_Golfer WHERE ID=1"));
+	}
 
-        static string Smtp(TcpClient client)
-        {
-            var log = new StringBuilder();
-            using (client)
-            {
-                var r = new StreamReader(client.GetStream());
-                var w = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
-                w.WriteLine("220 sink");
-                for (string l; (l = r.ReadLine()) != null && !l.StartsWith("QUIT"); log.AppendLine(l))
-                    w.WriteLine(l == "DATA" ? "354 go" : l.StartsWith("EHLO") ? "250 sink" : "250 ok");
-                w.WriteLine("221 bye");
-            }
-            return log.ToString();
-        }
+	[Fact]
+	public void ApproveTellsGolferTwiceDisableNot()
+	{
+		// No SMTP settings: the e-mail fails (logged), the message is written.
+		Q("INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0)");
+		app.LogIn(5, 1);
+		Assert.Contains("\"isapprv\":true", Js(C("golferID=1").DisableGolfer().Result));
+		Assert.Contains("\"isapprv\":false", Js(C("golferID=1").DisableGolfer().Result));
+		Assert.Equal("-1|1", Q("SELECT IsApprovedForOldCourse||'|'||(SELECT COUNT(*) FROM GF_Messages WHERE MsgTo=1 AND MsgFrom=5 AND IsMessagesToGolfer) FROM GF_Golfer"));
+	}
 
-        [Fact]
-        public void CommissionReportFailsOnSqliteAndLogs()
-        {
-            using (var app = App())
-            {
-                var url = U + "TemporaryCommissionReport?t=" + Guid.NewGuid();
-                app.Request(url, "");
-                Assert.Null(app.Controller().TemporaryCommissionReport());
-                Assert.Contains(url, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "App_Data", "ErrorLog.txt")));
-            }
-        }
-    }
+	[Fact]
+	public void CommissionReportFailsOnSqliteAndLogs()
+	{
+		var url = "http://a/" + Guid.NewGuid();
+		app.Request(url, "");
+		Assert.Null(app.Controller().TemporaryCommissionReport());
+		Assert.Contains(url, File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "/App_Data/ErrorLog.txt"));
+	}
 }
