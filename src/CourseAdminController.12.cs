@@ -613,7 +613,7 @@ namespace Fenvoria.Controllers
 					Title = x.Title,
 					IS_APPROVED = x.IS_APPROVED,
 					USER_ID = x.USER_ID,
-					GF_Golfer = new GF_Golfer() { FirstName = x.GF_Golfer.FirstName, LastName = x.GF_Golfer.LastName },
+					GF_Golfer = new GF_Golfer() { FirstName = x.GF_Golfer?.FirstName, LastName = x.GF_Golfer?.LastName },
 					ID = x.ID,
 					CREATED_DATE = CommonFunctions.DateByTimeZone(Request.Cookies["_tz"] != null ? Request.Cookies["_tz"].Value : TimeZoneOffSet != null ? TimeZoneOffSet.Value.ToString() : string.Empty, x.CREATED_DATE)
 				}).ToList()

@@ -48,6 +48,7 @@ public class ImportTests : AppTest
 		// Order 20 holds an item of a course's food list: a cycle of navigations for the serializer.
 		Q("INSERT INTO GF_MenuItems VALUES(1,1,'',0,'');INSERT INTO GF_CourseFoodItemDetail(CourseFoodItemID,MenuItemID) VALUES(1,1);INSERT INTO GF_OrderDetails VALUES(1,20,1,0,0);" +
 			n + "GF_CourseBuilder(CourseID,Title) SELECT 1,'B'||i FROM n;" + n + "GF_Order(ID,CreatedDate) SELECT i,'2026-01-01 10:00' FROM n;" + n + "GF_RefundRequest(OrderId,CourseFeeAmt) SELECT i,i FROM n WHERE i<21");
+		Assert.Equal(50, C().GetEditCourseHistory(null).lstHistory.Count);
 		Assert.DoesNotContain("\"B10\"", Js(C().AddMoreHistories(null, 1)));
 		Assert.Contains("\"B10\"", Js(C().AddMoreHistories(null, 2)));
 		var page = Js(C().AddMoreRefundsHistory(60, 1));
