@@ -17,13 +17,15 @@ public abstract class AppTest : IDisposable
 	protected CourseAdminController C(string query = "") { app.Request("http://a/", query); return app.Controller(); }
 	protected object Q(string sql) => app.Sql(sql);
 
-	// After TestApp's request Mono reads an empty web configuration: read a config file again.
+	// After TestApp's request Mono (and EF, when it first reads it then) sees an empty web configuration: read a config file again.
 	protected static readonly string Cfg = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
 	protected static void Use(string cfg)
 	{
 		const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 		((AppDomainSetup)typeof(AppDomain).GetMethod("getSetup", f).Invoke(AppDomain.CurrentDomain, null)).ConfigurationFile = cfg;
 		typeof(ConfigurationManager).GetField("configSystem", f).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+		var ef = typeof(System.Data.Entity.DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
+		ef.GetField("_defaultInstance", f).SetValue(null, Activator.CreateInstance(ef, true));
 	}
 
 	// The answer as the app writes it.
