@@ -6,96 +6,98 @@ using System.Web;
 using System.Web.Mvc;
 using Fenvoria.Controllers;
 using Fenvoria.Model;
-using Fenvoria.Tests;
 using Xunit;
 
-public abstract class AppTest : IDisposable
+namespace Fenvoria.Tests
 {
-	protected readonly TestApp app = new TestApp();
-	protected AppTest() { Use(Cfg); }
-	public void Dispose() { Use(Cfg); app.Dispose(); }
-	protected CourseAdminController C(string query = "") { app.Request("http://a/", query); return app.Controller(); }
-	protected object Q(string sql) => app.Sql(sql);
-
-	// After TestApp's request Mono (and EF, when it first reads it then) sees an empty web configuration: read a config file again.
-	protected static readonly string Cfg = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-	protected static void Use(string cfg)
+	public abstract class AppTest : IDisposable
 	{
-		const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-		((AppDomainSetup)typeof(AppDomain).GetMethod("getSetup", f).Invoke(AppDomain.CurrentDomain, null)).ConfigurationFile = cfg;
-		typeof(ConfigurationManager).GetField("configSystem", f).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-		var ef = typeof(System.Data.Entity.DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-		ef.GetField("_defaultInstance", f).SetValue(null, Activator.CreateInstance(ef, true));
+		protected readonly TestApp app = new TestApp();
+		protected AppTest() { Use(Cfg); }
+		public void Dispose() { Use(Cfg); app.Dispose(); }
+		protected CourseAdminController C(string query = "") { app.Request("http://a/", query); return app.Controller(); }
+		protected object Q(string sql) => app.Sql(sql);
+
+		// TestApp's request leaves Mono (and EF, if it reads it then) an empty web configuration: read a config file again.
+		protected static readonly string Cfg = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+		protected static void Use(string cfg)
+		{
+			const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+			((AppDomainSetup)typeof(AppDomain).GetMethod("getSetup", f).Invoke(AppDomain.CurrentDomain, null)).ConfigurationFile = cfg;
+			typeof(ConfigurationManager).GetField("configSystem", f).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
+			var ef = typeof(System.Data.Entity.DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
+			ef.GetField("_defaultInstance", f).SetValue(null, Activator.CreateInstance(ef, true));
+		}
+
+		// The answer as the app writes it.
+		protected static string Js(ActionResult r)
+		{
+			var w = new StringWriter();
+			r.ExecuteResult(new ControllerContext(new HttpContextWrapper(new HttpContext(HttpContext.Current.Request, new HttpResponse(w))), new System.Web.Routing.RouteData(), new CourseAdminController()));
+			return w.ToString();
+		}
 	}
 
-	// The answer as the app writes it.
-	protected static string Js(ActionResult r)
+	public class AdminTests : AppTest
 	{
-		var w = new StringWriter();
-		r.ExecuteResult(new ControllerContext(new HttpContextWrapper(new HttpContext(HttpContext.Current.Request, new HttpResponse(w))), new System.Web.Routing.RouteData(), new CourseAdminController()));
-		return w.ToString();
-	}
-}
+		[Fact]
+		public void OrdersAndPages()
+		{
+			Q("INSERT INTO GF_CourseInfo(COURSE_NAME) VALUES('Oak');INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0);INSERT INTO GF_Category VALUES(1,'','Proshop',1,'');INSERT INTO GF_SubCategory VALUES(1,1,'','');" +
+				"INSERT INTO GF_MenuItems VALUES(1,1,'Cap',0,'');INSERT INTO GF_OrderDetails VALUES(1,1,1,5,2);INSERT INTO GF_Order(GolferID,CourseID,GrandTotal,IsDelivered) VALUES(1,1,12.5,1)");
+			var c = C();
+			Assert.Matches(@"10\.00.*\$12\.50.*Cap.*Oak.*Paid.*Proshop", string.Join("", ((AdminOrders)((ViewResult)c.AdminOrders()).Model).lstAllOrders));
+			foreach (var page in new Func<ActionResult>[] { c.OrderDetail, c.AddCoupon, c.CreateCourse, c.DiceAndSpin, c.AdminSetting, c.AccountSetting, c.Reports, c.ImportHoles })
+				Assert.IsType<ViewResult>(page());
+		}
 
-public class AdminTests : AppTest
-{
-	[Fact]
-	public void OrdersAndPages()
-	{
-		Q("INSERT INTO GF_CourseInfo(COURSE_NAME) VALUES('Oak');INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0);INSERT INTO GF_Category VALUES(1,'','Proshop',1,'');INSERT INTO GF_SubCategory VALUES(1,1,'','');" +
-			"INSERT INTO GF_MenuItems VALUES(1,1,'Cap',0,'');INSERT INTO GF_OrderDetails VALUES(1,1,1,5,2);INSERT INTO GF_Order(GolferID,CourseID,GrandTotal,IsDelivered) VALUES(1,1,12.5,1)");
-		var c = C();
-		Assert.Matches(@"10\.00.*\$12\.50.*Cap.*Oak.*Paid.*Proshop", string.Join("", ((AdminOrders)((ViewResult)c.AdminOrders()).Model).lstAllOrders));
-		foreach (var page in new Func<ActionResult>[] { c.OrderDetail, c.AddCoupon, c.CreateCourse, c.DiceAndSpin, c.AdminSetting, c.AccountSetting, c.Reports, c.ImportHoles })
-			Assert.IsType<ViewResult>(page());
-	}
+		[Fact]
+		public async System.Threading.Tasks.Task CouponsAndValidity()
+		{
+			Q("INSERT INTO GF_PromoCode(CourseID,PromoCode,ExpiryDate) VALUES(1,'A1','2099-01-01'),(1,'B2','2000-01-01'),(1,'C3','2099-01-01');INSERT INTO GF_Order(PromoCodeId,IsPickup) VALUES(3,1)");
+			var valid = "";
+			for (var id = 1; id < 4; id++)
+				valid += Js(await C().GetPromotion(new PromoCode { ID = id })).Contains("\"valid\":true");
+			Assert.Equal("TrueFalseFalse", valid);
+			await C().DeletePromotion(new PromoCode { EditID = 1 });
+			var list = Js(await C().GetPromotions());
+			Assert.True(list.Contains("C3") && !list.Contains("A1"));
+		}
 
-	[Fact]
-	public async System.Threading.Tasks.Task CouponsAndValidity()
-	{
-		Q("INSERT INTO GF_PromoCode(CourseID,PromoCode,ExpiryDate) VALUES(1,'A1','2099-01-01'),(1,'B2','2000-01-01'),(1,'C3','2099-01-01');INSERT INTO GF_Order(PromoCodeId,IsPickup) VALUES(3,1)");
-		var valid = "";
-		for (var id = 1; id < 4; id++)
-			valid += Js(await C().GetPromotion(new PromoCode { ID = id })).Contains("\"valid\":true");
-		Assert.Equal("TrueFalseFalse", valid);
-		await C().DeletePromotion(new PromoCode { EditID = 1 });
-		var list = Js(await C().GetPromotions());
-		Assert.True(list.Contains("C3") && !list.Contains("A1"));
-	}
+		[Fact]
+		public void ProfilePartnerNumberAndDemoSite()
+		{
+			Q("INSERT INTO GF_Golfer(ID,cartieNo,IsOnline,IsApprovedForOldCourse) VALUES(1,NULL,0,0),(2,'5',0,0),(3,NULL,1,0)");
+			Func<string, string> post = f => Js(C("golferID=" + f).EditGolferProfile().Result);
+			Assert.Contains("numeric", post("1&firstName=X&cartieNumber=1a"));
+			Assert.Contains("already", post("1&cartieNumber=5&city=Rome"));
+			post("1&firstName=Cy&cartieNumber=7");
+			post("3&cartieNumber=8");
+			Assert.Equal("Cy7Rome4", Q("SELECT FirstName||cartieNo||City||(SELECT COUNT(*) FROM ClassHistory)||IFNULL((SELECT cartieNo FROM GF_Golfer WHERE ID=3),'') FROM GF_Golfer WHERE ID=1"));
+			File.WriteAllText(app.Folder + "/demo", File.ReadAllText(Cfg).Replace("Site\" value=\"false", "Site\" value=\"true"));
+			Use(app.Folder + "/demo");
+			post("1&firstName=Demo");
+			Assert.Equal("Cy", Q("SELECT FirstName FROM GF_Golfer WHERE ID=1"));
+		}
 
-	[Fact]
-	public void ProfilePartnerNumberAndDemoSite()
-	{
-		Q("INSERT INTO GF_Golfer(ID,cartieNo,IsOnline,IsApprovedForOldCourse) VALUES(1,NULL,0,0),(2,'5',0,0),(3,NULL,1,0)");
-		Func<string, string> post = f => Js(C("golferID=" + f).EditGolferProfile().Result);
-		Assert.Contains("numeric", post("1&firstName=X&cartieNumber=1a"));
-		Assert.Contains("already", post("1&cartieNumber=5&city=Rome"));
-		post("1&firstName=Cy&cartieNumber=7");
-		post("3&cartieNumber=8");
-		Assert.Equal("Cy7Rome4", Q("SELECT FirstName||cartieNo||City||(SELECT COUNT(*) FROM ClassHistory)||IFNULL((SELECT cartieNo FROM GF_Golfer WHERE ID=3),'') FROM GF_Golfer WHERE ID=1"));
-		File.WriteAllText(app.Folder + "/demo", File.ReadAllText(Cfg).Replace("Site\" value=\"false", "Site\" value=\"true"));
-		Use(app.Folder + "/demo");
-		post("1&firstName=Demo");
-		Assert.Equal("Cy", Q("SELECT FirstName FROM GF_Golfer WHERE ID=1"));
-	}
+		[Fact]
+		public void ApproveTellsGolferTwiceDisableNot()
+		{
+			// No SMTP settings: the e-mail fails (logged), the message is written.
+			Q("INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0)");
+			app.LogIn(5, 1);
+			Assert.Contains("\"isapprv\":true", Js(C("golferID=1").DisableGolfer().Result));
+			Assert.Contains("\"isapprv\":false", Js(C("golferID=1").DisableGolfer().Result));
+			Assert.Equal("-1|1", Q("SELECT IsApprovedForOldCourse||'|'||(SELECT COUNT(*) FROM GF_Messages WHERE MsgTo=1 AND MsgFrom=5 AND IsMessagesToGolfer) FROM GF_Golfer"));
+		}
 
-	[Fact]
-	public void ApproveTellsGolferTwiceDisableNot()
-	{
-		// No SMTP settings: the e-mail fails (logged), the message is written.
-		Q("INSERT INTO GF_Golfer(IsApprovedForOldCourse) VALUES(0)");
-		app.LogIn(5, 1);
-		Assert.Contains("\"isapprv\":true", Js(C("golferID=1").DisableGolfer().Result));
-		Assert.Contains("\"isapprv\":false", Js(C("golferID=1").DisableGolfer().Result));
-		Assert.Equal("-1|1", Q("SELECT IsApprovedForOldCourse||'|'||(SELECT COUNT(*) FROM GF_Messages WHERE MsgTo=1 AND MsgFrom=5 AND IsMessagesToGolfer) FROM GF_Golfer"));
-	}
-
-	[Fact]
-	public void CommissionReportFailsOnSqliteAndLogs()
-	{
-		var url = "http://a/" + Guid.NewGuid();
-		app.Request(url, "");
-		Assert.Null(app.Controller().TemporaryCommissionReport());
-		Assert.Contains(url, File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "/App_Data/ErrorLog.txt"));
+		[Fact]
+		public void CommissionReportFailsOnSqliteAndLogs()
+		{
+			var url = "http://a/" + Guid.NewGuid();
+			app.Request(url, "");
+			Assert.Null(app.Controller().TemporaryCommissionReport());
+			Assert.Contains(url, File.ReadAllText(AppDomain.CurrentDomain.BaseDirectory + "/App_Data/ErrorLog.txt"));
+		}
 	}
 }
