@@ -50,24 +50,22 @@ namespace Fenvoria.Model
         public List<string> validationErrors { get; set; }
         public IEnumerable<dynamic> lstPromotions { get; set; }
         public Coupons PromoCode { get; set; }
-        public AdmGolferNstatus userx { get; set; }
-
         // The lists keep plain copies of the rows: the serializer follows every navigation of a
         // lazy-loading proxy (it does not see [ScriptIgnore] on the proxy's overrides).
-        private List<GF_RefundRequest> refunds;
-        private List<GF_CourseBuilder> history;
-
         public List<GF_RefundRequest> lstRefunds
         {
             get { return refunds; }
             set { refunds = value == null ? null : value.Select(x => { var c = Plain(x); c.GF_Order = Plain(x.GF_Order); return c; }).ToList(); }
         }
-
         public List<GF_CourseBuilder> lstHistory
         {
             get { return history; }
             set { history = value == null ? null : value.Select(Plain).ToList(); }
         }
+        public AdmGolferNstatus userx { get; set; }
+
+        private List<GF_RefundRequest> refunds;
+        private List<GF_CourseBuilder> history;
 
         /// <summary>A copy of the row's columns, without its navigations.</summary>
         private static T Plain<T>(T row) where T : class, new()
