@@ -1,7 +1,5 @@
 using System;
-using System.Configuration;
 using System.IO;
-using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using Fenvoria.Controllers;
@@ -13,21 +11,9 @@ namespace Fenvoria.Tests
 	public abstract class AppTest : IDisposable
 	{
 		protected readonly TestApp app = new TestApp();
-		protected AppTest() { Use(Cfg); }
-		public void Dispose() { Use(Cfg); app.Dispose(); }
+		public void Dispose() { app.Dispose(); }
 		protected CourseAdminController C(string query = "") { app.Request("http://a/", query); return app.Controller(); }
 		protected object Q(string sql) => app.Sql(sql);
-
-		// TestApp's request leaves Mono (and EF, if it reads it then) an empty web configuration: read a config file again.
-		protected static readonly string Cfg = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
-		protected static void Use(string cfg)
-		{
-			const BindingFlags f = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
-			((AppDomainSetup)typeof(AppDomain).GetMethod("getSetup", f).Invoke(AppDomain.CurrentDomain, null)).ConfigurationFile = cfg;
-			typeof(ConfigurationManager).GetField("configSystem", f).SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-			var ef = typeof(System.Data.Entity.DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-			ef.GetField("_defaultInstance", f).SetValue(null, Activator.CreateInstance(ef, true));
-		}
 
 		// The answer as the app writes it.
 		protected static string Js(ActionResult r)
@@ -74,8 +60,7 @@ namespace Fenvoria.Tests
 			post("1&firstName=Cy&cartieNumber=7");
 			post("3&cartieNumber=8");
 			Assert.Equal("Cy7Rome4", Q("SELECT FirstName||cartieNo||City||(SELECT COUNT(*) FROM ClassHistory)||IFNULL((SELECT cartieNo FROM GF_Golfer WHERE ID=3),'') FROM GF_Golfer WHERE ID=1"));
-			File.WriteAllText(app.Folder + "/demo", File.ReadAllText(Cfg).Replace("Site\" value=\"false", "Site\" value=\"true"));
-			Use(app.Folder + "/demo");
+			app.Setting("IsDemoSite", "true");
 			post("1&firstName=Demo");
 			Assert.Equal("Cy", Q("SELECT FirstName FROM GF_Golfer WHERE ID=1"));
 		}
