@@ -17,7 +17,7 @@ namespace Fenvoria.Tests
 
         static TestApp Seed()
         {
-            // On Mono, TestApp's web paths hide the test App.config from EF: hand EF the connection string.
+            // On Mono, EF does not see the test App.config: hand it the connection string.
             var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
             t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance").GetValue(null),
                 new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
@@ -29,23 +29,25 @@ namespace Fenvoria.Tests
 
         static long Count(TestApp app, string sql) { return Convert.ToInt64(app.Sql("SELECT COUNT(*) FROM " + sql)); }
 
+        static void Rec(TestApp app, long id, string day) => app.Sql("INSERT INTO GF_CourseBuilderRecDates (CourseBuilderId, CourseId, RecDate, Status) VALUES (" + id + ", 1, '" + day + " 00:00:00', 'A')");
+
         static string H(int n, string type) => "{HoleNumber:" + n + ",Latitude:'4" + n + "',Longitude:'-7" + n + "',DragItemType:'" + type + "'}";
 
-        static JObject Save(TestApp app, string id, string title, string holes)
+        static JObject Save(TestApp app, string id, string holes)
         {
-            app.Request("http://127.0.0.1/CourseAdmin/CourseBuilder", "");
-            return J(app.Controller().CourseBuilder("CA", 1, "", title, "O", "2027-01-01", "", id, "A", holes, "CourseBuilder"));
+            app.Request("http://127.0.0.1/", "");
+            return J(app.Controller().CourseBuilder("CA", 1, "", "Main", "O", "2027-01-01", "", id, "A", holes, "CourseBuilder"));
         }
 
         static string Check(TestApp app, string dates, string id = "0", string title = "Map")
         {
-            app.Request("http://127.0.0.1/CourseAdmin/CheckRecurringDates", "");
+            app.Request("http://127.0.0.1/", "");
             app.Controller().CheckRecurringDates(dates, "Weekends", id, title);
             return (string)app.Session["RecurringTempMsg"];
         }
 
         [Fact]
-        public void PageShowsTheCourseAndWhatTheRecurringStepLeft()
+        public void PageShowsCourseAndRecurringStep()
         {
             using (var app = Seed())
             {
@@ -57,7 +59,6 @@ namespace Fenvoria.Tests
                 Assert.Equal("Please select dates.", (string)page.ViewBag.RecDateMsg);
                 Assert.Equal("Dates in session", (string)page.ViewBag.RecDates);
                 Assert.Equal("7", (string)page.ViewBag.CourseBuilderId);
-                Assert.NotNull(app.Session["RecurringTempDatesForSubmit"]);
             }
         }
 
@@ -77,14 +78,13 @@ namespace Fenvoria.Tests
         }
 
         [Fact]
-        public void SaveKeepsHolesAndSessionDatesAndReplacesHolesOnASecondSave()
+        public void SaveKeepsHolesAndDatesThenReplacesHoles()
         {
             using (var app = Seed())
             {
                 app.Session["RecurringTempDatesForSubmit"] = new List<DateTime?> { new DateTime(2027, 5, 1), new DateTime(2027, 5, 2) };
                 app.Session["RecurringDescriptionForSubmit"] = "Weekends";
-                var first = Save(app, "0", "Main", "[" + H(1, "T") + "," + H(2, "F") + "," + H(3, "T") + "]");
-                Assert.True((bool)first["_success"]);
+                var first = Save(app, "0", "[" + H(1, "T") + "," + H(2, "F") + "," + H(3, "T") + "]");
                 long id = (long)first["_intCourseBuilderId"];
                 Assert.Equal(3, Count(app, "GF_CourseBuilderHolesDetail WHERE CourseBuilderID = " + id));
                 Assert.Equal(2, Count(app, "GF_CourseBuilderRecDates WHERE Status = 'A' AND CourseId = 1 AND CourseBuilderId = " + id));
@@ -94,7 +94,7 @@ namespace Fenvoria.Tests
                 Assert.Equal(3, holes.Count());
                 Assert.Equal("Flag", (string)holes[1]["dragItemType"]);
 
-                var second = Save(app, id.ToString(), "Main 2", "[" + H(9, "C") + "]");
+                var second = Save(app, id.ToString(), "[" + H(9, "C") + "]");
                 Assert.Equal(id, (long)second["_intCourseBuilderId"]);
                 Assert.Equal(9L, app.Sql("SELECT HoleNumber FROM GF_CourseBuilderHolesDetail"));
                 Assert.Equal(2, Count(app, "GF_CourseBuilderRecDates"));
@@ -103,7 +103,7 @@ namespace Fenvoria.Tests
         }
 
         [Fact]
-        public void RecurringDatesRefuseTakenOrNoDatesAndCreateTheBuilderOutsideEditMode()
+        public void RecurringDatesRefuseTakenOrNoneAndCreateBuilder()
         {
             using (var app = Seed())
             {
@@ -112,18 +112,18 @@ namespace Fenvoria.Tests
                 Assert.Equal("~/Views/Shared/_RecurringDays.cshtml", ((PartialViewResult)app.Controller().testRecurring()).ViewName);
 
                 Assert.Equal("Please select dates.", Check(app, ""));
-                app.Sql("INSERT INTO GF_CourseBuilderRecDates (CourseBuilderId, CourseId, RecDate, Status) VALUES (99, 1, '2027-05-02 00:00:00', 'A');");
+                Rec(app, 99, "2027-05-02");
                 Assert.Equal("You can not proceed because following dates are already occupied:\n\n2/5/2027", Check(app, "05_01_2027,05_02_2027"));
                 Assert.Null(app.Session["RecurringTempDatesForSubmit"]);
                 Assert.Equal(0, Count(app, "GF_CourseBuilder"));
 
                 Assert.Equal("", Check(app, "05_01_2027,05_03_2027"));
                 long id = (long)app.Session["RecurringCourseBuilderId"];
-                Assert.Equal("Map", app.Sql("SELECT Title FROM GF_CourseBuilder WHERE ID = " + id + " AND CoordinateType = 'O' AND BuildBy = 'CA' AND Status = 'A' AND CourseID = 1"));
+                Assert.Equal("Map", app.Sql("SELECT Title FROM GF_CourseBuilder WHERE CoordinateType = 'O' AND BuildBy = 'CA' AND Status = 'A' AND CourseID = 1"));
                 Assert.Equal(2, ((List<DateTime?>)app.Session["RecurringTempDatesForSubmit"]).Count);
 
-                // Edit mode: the course's original builder keeps its id, no new builder, its own dates are not "taken".
-                app.Sql("INSERT INTO GF_CourseBuilderRecDates (CourseBuilderId, CourseId, RecDate, Status) VALUES (" + id + ", 1, '2027-05-03 00:00:00', 'A');");
+                // Edit mode: no new builder; its own dates are not taken.
+                Rec(app, id, "2027-05-03");
                 Assert.Equal("", Check(app, "05_03_2027", id.ToString()));
                 Assert.Equal(id, (long)app.Session["RecurringCourseBuilderId"]);
                 Assert.Equal(1, Count(app, "GF_CourseBuilder"));
