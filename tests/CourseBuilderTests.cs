@@ -17,7 +17,7 @@ namespace Fenvoria.Tests
 
         static TestApp Seed()
         {
-            // On Mono, EF does not see the test App.config: hand it the connection string.
+            // EF on Mono misses the test config.
             var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
             t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance").GetValue(null),
                 new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
@@ -127,6 +127,7 @@ namespace Fenvoria.Tests
                 Assert.Equal("", Check(app, "05_03_2027", id.ToString()));
                 Assert.Equal(id, (long)app.Session["RecurringCourseBuilderId"]);
                 Assert.Equal(1, Count(app, "GF_CourseBuilder"));
+                Assert.Equal(id, (long)Save(app, "0000", "[]")["_intCourseBuilderId"]);
             }
         }
     }

@@ -43,8 +43,9 @@ namespace Fenvoria.Models
                 builder.GolferComments = golferComments;
                 builder.DateFrom = ToDate(dateFrom);
                 builder.DateTo = ToDate(dateTo);
-                builder.Status = string.IsNullOrEmpty(status) ? StatusType.Active : status;
-                builder.IS_APPROVED = builder.Status == StatusType.Active;
+                // The page's status list is the approval (Pending/Approved/Rejected); the row stays active.
+                builder.Status = StatusType.Active;
+                builder.IS_APPROVED = status == "A";
 
                 var session = HttpContext.Current == null ? null : HttpContext.Current.Session;
                 var recDates = session == null ? null : session["RecurringTempDatesForSubmit"] as List<DateTime?>;
