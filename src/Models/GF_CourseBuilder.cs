@@ -32,7 +32,7 @@ namespace Fenvoria.Models
                 isNew = builder == null;
                 if (isNew)
                 {
-                    builder = new GF_CourseBuilder { CREATED_DATE = DateTime.UtcNow };
+                    builder = new GF_CourseBuilder { Status = StatusType.Active, CREATED_DATE = DateTime.UtcNow };
                     db.GF_CourseBuilder.Add(builder);
                 }
 
@@ -43,8 +43,7 @@ namespace Fenvoria.Models
                 builder.GolferComments = golferComments;
                 builder.DateFrom = ToDate(dateFrom);
                 builder.DateTo = ToDate(dateTo);
-                // The page's status list is the approval (Pending/Approved/Rejected); the row stays active.
-                builder.Status = StatusType.Active;
+                // The page's status list is the approval (Pending/Approved/Rejected); a new row is active.
                 builder.IS_APPROVED = status == "A";
 
                 var session = HttpContext.Current == null ? null : HttpContext.Current.Session;
