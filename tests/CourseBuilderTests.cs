@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Data.Entity;
 using System.Linq;
-using System.Reflection;
 using System.Web.Mvc;
 using Fenvoria.Models;
 using Newtonsoft.Json.Linq;
@@ -17,10 +14,6 @@ namespace Fenvoria.Tests
 
         static TestApp Seed()
         {
-            // EF on Mono misses the test config.
-            var t = typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.AppConfig");
-            t.GetField("_connectionStrings", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t.GetProperty("DefaultInstance").GetValue(null),
-                new ConnectionStringSettingsCollection { new ConnectionStringSettings("FenvoriaEntities", "Data Source=|DataDirectory|Fenvoria.db", "System.Data.SQLite") });
             var app = new TestApp();
             app.Sql("INSERT INTO GF_CourseInfo (ID, COURSE_NAME, LATITUDE, LONGITUDE, ClubHouseID, Status) VALUES (1, 'Oak', '40.1', '-75.2', 1, 'A');");
             app.LogIn(1, 1);
