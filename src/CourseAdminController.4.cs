@@ -11,6 +11,25 @@ namespace Fenvoria.Controllers
 {
     public partial class CourseAdminController : Controller
     {   
+        /// <summary>
+        /// The page of the logged-in course's details and settings, with the messages the POSTs left.
+        /// </summary>
+        [SessionExpireFilter]
+        public ActionResult CoursesUpdate()
+        {
+            AccessModule(ModuleValues.Course);
+            Course objCourseobj = new Course();
+            ViewBag.Users = new SelectList(objCourseobj.GetCourseUser(), "ID", "Name");
+            ViewBag.Partner = new SelectList(PartershipStatus.GetPartnerShipStatus(), "Tag", "Name");
+            ViewBag.county = new SelectList(objCourseobj.GetAllActiveCounties(), "COUNTY_NAME", "COUNTY_NAME");
+            ViewBag.CountryLIST = new SelectList(objCourseobj.GetAllActiveCountiesCourse(), "COUNTRY_NAME", "COUNTRY_NAME");
+            ViewBag.State = new SelectList(objCourseobj.GetState(), "ID", "Name");
+            ViewBag.coursedetMessage = Convert.ToString(TempData["coursedetMessage"]);
+            ViewBag.courseSettings = Convert.ToString(TempData["courseSettings"]);
+            ViewBag.ActiveDive = Convert.ToString(TempData["ActiveDive"]);
+            return View(Db.GF_CourseInfo.FirstOrDefault(x => x.ID == LoginInfo.CourseId));
+        }
+
          /// <summary>
          /// Saves the posted details with the partnership status forced to Partner, then always
          /// redirects to the GET action. Lists put in ViewBag here are lost on redirect; only
