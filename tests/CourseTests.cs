@@ -7,21 +7,20 @@ namespace Fenvoria.Tests
 {
     public class CourseTests
     {
-        // EF reads its config once: before a request sets Mono's web config.
+        // EF reads its config once, before a request
         static CourseTests() { try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } }
 
         static TestApp Start(long courseId)
         {
             var app = new TestApp();
             app.Sql("INSERT INTO GF_CourseInfo (ID, COURSE_NAME, COUNTY_NAME, Status, PartnershipStatus) VALUES (1, 'Old', 'Kent', 'A', 'N'), (2, 'Other', 'Essex', 'A', 'N');" +
-                    "INSERT INTO GF_AdminUsers (ID, UserName, FirstName, LastName, CourseId, Status) VALUES (1, 'ann', 'Ann', 'Lee', 1, 'A'), (2, 'bob', 'Bob', 'Ray', 2, 'A');");
-            app.Request("http://127.0.0.1/CourseAdmin/CoursesUpdate", "");
+                    "INSERT INTO GF_AdminUsers (ID, UserName, FirstName, LastName, CourseId, Status) VALUES (1, 'a', 'Ann', 'Lee', 1, 'A'), (2, 'b', 'Bob', 'Ray', 2, 'A');");
             app.LogIn(1, courseId);
             return app;
         }
 
         [Fact]
-        public void DetailsAreSavedForTheLoggedInCourseAsPartnerAndShownAfterTheRedirect()
+        public void DetailsSavedForTheLoggedInCourseAsPartner()
         {
             using (var app = Start(1))
             {
@@ -40,12 +39,12 @@ namespace Fenvoria.Tests
         }
 
         [Fact]
-        public void SettingsAreSavedAndThePageOpensItsSettingsSection()
+        public void SettingsSavedAndSectionOpened()
         {
             using (var app = Start(1))
             {
                 var c = app.Controller();
-                c.CourseSetting(new GF_CourseInfo { ID = 2, HOLE_CLOSE_MINS = 15, CANCELLATION = "24h", COURSE_NAME = "Ignored" });
+                c.CourseSetting(new GF_CourseInfo { ID = 2, HOLE_CLOSE_MINS = 15, CANCELLATION = "24h", COURSE_NAME = "X" });
                 Assert.Equal("15|24h|Old", app.Sql("SELECT HOLE_CLOSE_MINS||'|'||CANCELLATION||'|'||COURSE_NAME FROM GF_CourseInfo WHERE ID = 1"));
                 Assert.Equal("", app.Sql("SELECT IFNULL(HOLE_CLOSE_MINS, '') FROM GF_CourseInfo WHERE ID = 2"));
                 var page = (ViewResult)c.CoursesUpdate();
@@ -56,7 +55,7 @@ namespace Fenvoria.Tests
         }
 
         [Fact]
-        public void AFailedSaveLeavesTheMessagesEmpty()
+        public void FailedSaveLeavesMessagesEmpty()
         {
             using (var app = Start(99))
             {
