@@ -7,9 +7,6 @@ namespace Fenvoria.Tests
 {
     public class CourseTests
     {
-        // EF reads its config once, before a request
-        static CourseTests() { try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } }
-
         static TestApp Start(long courseId)
         {
             var app = new TestApp();

@@ -1,12 +1,12 @@
 using System.Web.Mvc;
 using Fenvoria.Models;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Fenvoria.Tests
 {
     public class SmtpMenuTests
     {
-        static SmtpMenuTests() { try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } }
         static object J(ActionResult r, string p) { var d = ((JsonResult)r).Data; return d.GetType().GetProperty(p).GetValue(d); }
 
         [Fact]
@@ -46,9 +46,9 @@ namespace Fenvoria.Tests
                 var c = app.Controller();
                 c.MenuItemList("drinks");
                 Assert.Equal(2L, c.TempData["MenuItemFilter"]);
+                var g = JObject.FromObject(((JsonResult)app.Controller().GetSubCategoryList("", 2, 0, "", "", 1, 10)).Data);
+                Assert.Equal("1 Cola Drinks", g["records"] + " " + g["rows"][0]["Name"] + " " + g["rows"][0]["Category"]);
                 int n;
-                var rows = new GF_SubCategory().GetSubCategory("", 2, 0, "", "", 1, 10, out n);
-                Assert.Equal("1 Cola Drinks", n + " " + string.Join(",", System.Linq.Enumerable.Select(rows, x => x.Name + " " + x.Category)));
                 new GF_SubCategory().GetSubCategory("fr", 0, 1, "name", "desc", 1, 10, out n);
                 Assert.Equal(1, n);
                 Assert.Single(new GF_SubCategory().GetSubCategory("", 0, 0, "", "", 2, 2, out n));
