@@ -281,7 +281,8 @@ namespace Fenvoria.Controllers
                         IsUserCanShare = x.IsUserCanShare,
                         ReferenceType = x.ReferenceType,
                         ValidityType = x.ValidityType,
-                        ValidityOption = x.ValidityOption
+                        ValidityOption = x.ValidityOption,
+                        Status = x.Status, EID = Fenvoria.Models.CommonFunctions.EncryptUrlParam(x.ID)
                     });
 
                 var jsonData = new

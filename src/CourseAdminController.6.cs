@@ -46,7 +46,7 @@ namespace Fenvoria.Controllers
         {
             AccessModule(ModuleValues.PromoCode);
             PromoCode PromoCodeObj = new PromoCode(id);
-            return PromoCodeObj.ChangeStatus(status) ? Json(new { Status = "success", Text = "Promo Code", Action = "update" }) : Json(new { Status = "error", Text = "Promo Code", Action = "update", Message = PromoCodeObj.Message });
+            return PromoCodeObj.ChangeStatus(status) ? Json(new { Status = "success", Text = "Promo Code", Action = "update" }, JsonRequestBehavior.AllowGet) : Json(new { Status = "error", Text = "Promo Code", Action = "update", Message = PromoCodeObj.Message }, JsonRequestBehavior.AllowGet);
         }
         [AcceptVerbs(HttpVerbs.Get)]
         public ActionResult DeletePromoCode(List<long> ids)
@@ -57,9 +57,9 @@ namespace Fenvoria.Controllers
                 if (ids != null)
                 {
                     PromoCode PromoCodeObj = new PromoCode();
-                    return PromoCodeObj.DeletePromoCodes(ids) ? Json(new { Status = "success", Text = "Promo Code", Action = "delete", Message = PromoCodeObj.Message }) : Json(new { Status = "error", Text = "Promo Code", Action = "delete", Message = PromoCodeObj.Message });
+                    return PromoCodeObj.DeletePromoCodes(ids) ? Json(new { Status = "success", Text = "Promo Code", Action = "delete", Message = PromoCodeObj.Message }, JsonRequestBehavior.AllowGet) : Json(new { Status = "error", Text = "Promo Code", Action = "delete", Message = PromoCodeObj.Message }, JsonRequestBehavior.AllowGet);
                 }
-                return Json(new { Status = "error", Text = "Promo Code", Action = "select" });
+                return Json(new { Status = "error", Text = "Promo Code", Action = "select" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -105,9 +105,27 @@ namespace Fenvoria.Controllers
             }
             else
             {
-                ViewBag.ErrorMessage = PromoCodeObj.Message;
+                TempData["ErrorMessage"] = PromoCodeObj.Message;
                 return Redirect("OrderListByGolfer?eid=" + eidNew);
             }
+        }
+        /// <summary>
+        /// The golfer's orders at the logged-in course, each with the form that issues a promo code for it.
+        /// </summary>
+        [SessionExpireFilter]
+        [HttpGet]
+        public ActionResult OrderListByGolfer(string eid)
+        {
+            AccessModule(ModuleValues.PromoCode);
+            long golferId = DecryptUrlParam(eid);
+            long courseId = LoginInfo.CourseId;
+            ViewBag.eid = eid;
+            ViewBag.Golfer = Db.GF_Golfer.Where(x => x.ID == golferId).Select(x => x.FirstName + " " + x.LastName).FirstOrDefault();
+            ViewBag.PromoCodes = new SelectList(Db.GF_PromoCode.Where(x => x.CourseID == courseId && x.Status == StatusType.Active && (x.GolferID == null || x.GolferID == golferId)).OrderBy(x => x.PromoCode).ToList(), "ID", "PromoCode");
+            ViewBag.Issued = Db.GF_PromoCode.Where(x => x.CourseID == courseId && x.GolferID == golferId && x.OrderID != null).ToList();
+            ViewBag.Message = TempData["Message"];
+            ViewBag.ErrorMessage = TempData["ErrorMessage"];
+            return View(Db.GF_Order.Where(x => x.GolferID == golferId && x.CourseID == courseId).OrderByDescending(x => x.ID).ToList());
         }
         #endregion
         #region -------- Check Ideal Users -----------
