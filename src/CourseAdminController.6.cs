@@ -120,7 +120,8 @@ namespace Fenvoria.Controllers
             long golferId = DecryptUrlParam(eid);
             long courseId = LoginInfo.CourseId;
             ViewBag.eid = eid;
-            ViewBag.Golfer = Db.GF_Golfer.Where(x => x.ID == golferId).Select(x => x.FirstName + " " + x.LastName).FirstOrDefault();
+            var golfer = Db.GF_Golfer.FirstOrDefault(x => x.ID == golferId);
+            ViewBag.Golfer = golfer == null ? "" : golfer.FirstName + " " + golfer.LastName;
             ViewBag.PromoCodes = new SelectList(Db.GF_PromoCode.Where(x => x.CourseID == courseId && x.Status == StatusType.Active && (x.GolferID == null || x.GolferID == golferId)).OrderBy(x => x.PromoCode).ToList(), "ID", "PromoCode");
             ViewBag.Issued = Db.GF_PromoCode.Where(x => x.CourseID == courseId && x.GolferID == golferId && x.OrderID != null).ToList();
             ViewBag.Message = TempData["Message"];
