@@ -18,7 +18,6 @@ namespace Fenvoria.Tests
         }
         static void Run(Action<TestApp, CourseAdminController> t)
         {
-            try { new FenvoriaEntities().Database.Connection.Dispose(); } catch { } // EF set up outside a request
             using (var app = new TestApp())
             {
                 app.Sql("INSERT INTO GF_Category VALUES (1,'Drinks','K',1,'A'),(2,'Far',null,2,'A');INSERT INTO GF_SubCategory VALUES (1,1,'S','A'),(2,2,'S','A');" +
