@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
-using System.Linq.Expressions;
-using System.Reflection;
 using Fenvoria.Models;
 
 namespace Fenvoria.Repositories
@@ -45,15 +42,10 @@ namespace Fenvoria.Repositories
                     string text = searchText.Trim();
                     query = query.Where(x => x.PromoCode.Contains(text) || x.Name.Contains(text) || x.Description.Contains(text));
                 }
-                totalRecords = query.Count();
-                var prop = typeof(GF_PromoCode).GetProperty(sidx ?? "", BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
-                if (prop == null || prop.GetCustomAttribute<NotMappedAttribute>() != null)
-                    prop = typeof(GF_PromoCode).GetProperty("ID");
-                var x0 = Expression.Parameter(typeof(GF_PromoCode), "x");
-                var sorted = query.Provider.CreateQuery<GF_PromoCode>(Expression.Call(typeof(Queryable), sord == "desc" ? "OrderByDescending" : "OrderBy",
-                    new[] { typeof(GF_PromoCode), prop.PropertyType }, query.Expression, Expression.Quote(Expression.Lambda(Expression.Property(x0, prop), x0))));
-                rows = rows < 1 ? 10 : rows;
-                return sorted.Skip((Math.Max(page, 1) - 1) * rows).Take(rows).ToList();
+                int total;
+                var list = Role.Page(query, sidx, sord, page, rows, out total).ToList();
+                totalRecords = total;
+                return list;
             }
         }
         #endregion
