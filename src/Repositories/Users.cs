@@ -54,7 +54,7 @@ namespace Fenvoria.Repositories
                 user.LastLoginIP = obj.IpAddress;
                 user.LoginAttempt = 0;
                 user.IsOnline = true;
-                user.LastActivity = DateTime.Now;
+                user.LastActivity = DateTime.UtcNow;
                 db.Configuration.ValidateOnSaveEnabled = false; // only these columns change
                 db.SaveChanges();
                 UserObj = user;
