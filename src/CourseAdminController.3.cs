@@ -89,6 +89,14 @@ namespace Fenvoria.Controllers
                 return null;
             }
         }
+        /// <summary>
+        /// A page of a module that the user may not read shows the NoRight view in place of its content.
+        /// </summary>
+        protected override ViewResult View(string viewName, string masterName, object model)
+        {
+            return ViewBag.ReadFlag == "False" ? base.View("NoRight", null, null) : base.View(viewName, masterName, model);
+        }
+
         private void AccessModule(string module)
         {
             if (LoginInfo.LoginUserType == UserType.CourseAdmin)

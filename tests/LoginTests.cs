@@ -65,7 +65,7 @@ namespace Fenvoria.Tests
             using (var app = new TestApp())
             {
                 app.Sql(U + "('ann','pw','CA',0,1,'A',1), ('kit','pw','K',1,1,'A',1); INSERT INTO GF_Roles VALUES (1, 'Cook', 1, 'A', null);" +
-                    "INSERT INTO GF_RoleModules VALUES (1, 1, 2, 1, 1, 0, 0), (2, 1, 3, 0, 0, 0, 0); INSERT INTO GF_Golfer (CourseID, IsApprovedForOldCourse) VALUES (1, 0), (2, 0)");
+                    "INSERT INTO GF_RoleModules VALUES (1, 1, 2, 1, 1, 0, 0), (2, 1, 3, 0, 0, 0, 0), (3, 1, 1, 1, 0, 0, 0); INSERT INTO GF_Golfer (CourseID, IsApprovedForOldCourse) VALUES (1, 0), (2, 0)");
                 var f = new ActionExecutingContext();
                 new SessionExpireFilterAttribute().OnActionExecuting(f);
                 Assert.Equal("~/CourseAdmin/LogIn", ((RedirectResult)f.Result).Url);
@@ -74,7 +74,7 @@ namespace Fenvoria.Tests
                 Assert.Equal("12 1 True", ((List<GF_RoleModules>)((ViewResult)c.Dashboard()).Model).Count + " " + c.ViewBag.UserCount + " " + c.ViewBag.DeleteFlag);
                 app.LogIn(2, 1, UserType.Kitchen);
                 c = app.Controller();
-                Assert.Equal("RoleList", ((List<GF_RoleModules>)((ViewResult)c.Dashboard()).Model).Single().GF_Modules.Url);
+                Assert.Equal("Dashboard RoleList", string.Join(" ", ((List<GF_RoleModules>)((ViewResult)c.Dashboard()).Model).Select(x => x.GF_Modules.Url)));
                 c.RoleList();
                 Assert.Equal("True True False False", string.Join(" ", c.ViewBag.ReadFlag, c.ViewBag.AddFlag, c.ViewBag.UpdateFlag, c.ViewBag.DeleteFlag));
                 app.Sql("UPDATE GF_Roles SET Status = 'I'");

@@ -54,6 +54,32 @@ namespace Fenvoria.Tests
             }
         }
 
+        [Fact]
+        public void RoleRights()
+        {
+            using (var app = new TestApp())
+            {
+                app.Sql("INSERT INTO GF_AdminUsers (ID, UserName, Type, CourseId, Status, RoleId) VALUES (5, 'kit', 'K', 1, 'A', 1)");
+                string flags = "";
+                foreach (var eid in new[] { "", CommonFunctions.EncryptUrlParam(1) })
+                {
+                    app.LogIn(1, 1);
+                    var c = app.Controller();
+                    var role = (GF_Roles)((ViewResult)c.RoleAddEdit(eid)).Model;
+                    role.Name = "Cook";
+                    role.Modules[1].AddFlag = true;
+                    role.Modules[1].ReadFlag = !role.Modules[1].ReadFlag;
+                    c.RoleAddEdit(CommonFunctions.DecryptUrlParam(eid), role, null);
+                    app.LogIn(5, 1, "K");
+                    c = app.Controller();
+                    var page = (ViewResult)c.RoleList();
+                    flags += page.ViewName + " " + c.ViewBag.ReadFlag + c.ViewBag.AddFlag + c.ViewBag.UpdateFlag + ";";
+                }
+                Assert.Equal(" TrueTrueFalse;NoRight FalseTrueFalse;", flags);
+                Assert.Equal(12L, app.Sql("SELECT COUNT(*) FROM GF_RoleModules"));
+            }
+        }
+
         static object Status(TestApp app, string table, int id) { return app.Sql("SELECT Status FROM GF_" + table + " WHERE ID = " + id); }
     }
 }

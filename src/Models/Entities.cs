@@ -55,6 +55,9 @@ namespace Fenvoria.Models
 
         [NotMapped]
         public bool Active { get { return Status == StatusType.Active; } set { Status = value ? StatusType.Active : StatusType.InActive; } }
+        /// <summary>The role's rights: one row for each module of GF_Modules.</summary>
+        [NotMapped]
+        public List<GF_RoleModules> Modules { get; set; }
     }
 
     public partial class GF_Modules

@@ -61,17 +61,25 @@ namespace Fenvoria.Repositories
 
         #region Get / Save
         /// <summary>
-        /// The logged-in course's role (not deleted), or a new one.
+        /// The logged-in course's role (not deleted), or a new one, with its rights on every module (none where it has no row).
         /// </summary>
         public GF_Roles GetRole(long id, bool a)
         {
             long courseId = LoginInfo.CourseId;
             using (var db = new FenvoriaEntities())
-                return db.GF_Roles.FirstOrDefault(x => x.ID == id && x.CourseID == courseId && x.Status != StatusType.Delete) ?? new GF_Roles();
+            {
+                db.Configuration.ProxyCreationEnabled = false;
+                var role = db.GF_Roles.FirstOrDefault(x => x.ID == id && x.CourseID == courseId && x.Status != StatusType.Delete) ?? new GF_Roles();
+                var rights = db.GF_RoleModules.Where(x => x.RoleId == role.ID).ToList();
+                role.Modules = db.GF_Modules.OrderBy(x => x.ID).ToList()
+                    .Select(m => rights.FirstOrDefault(x => x.ModuleId == m.ID) ?? new GF_RoleModules { ModuleId = m.ID, GF_Modules = m }).ToList();
+                return role;
+            }
         }
 
         /// <summary>
-        /// Adds the role (to the logged-in course) or updates the loaded one; the name must be unique in the course.
+        /// Adds the role (to the logged-in course) or updates the loaded one, and replaces its rights with the posted ones;
+        /// the name must be unique in the course.
         /// </summary>
         public bool Save(GF_Roles obj)
         {
@@ -100,6 +108,14 @@ namespace Fenvoria.Repositories
                     Message = "update";
                 role.Name = name;
                 role.Status = obj.Status ?? StatusType.Active;
+                db.SaveChanges();
+                db.GF_RoleModules.RemoveRange(db.GF_RoleModules.Where(x => x.RoleId == role.ID));
+                foreach (var right in obj.Modules ?? new List<GF_RoleModules>())
+                {
+                    right.RoleId = role.ID;
+                    right.GF_Modules = null; // only its name is posted, for the form
+                    db.GF_RoleModules.Add(right);
+                }
                 db.SaveChanges();
                 return true;
             }
