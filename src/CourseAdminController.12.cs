@@ -473,8 +473,8 @@ namespace Fenvoria.Controllers
 			Ob.HOLE_FIRST_LAST_TIME = model.HOLE_FIRST_LAST_TIME;
 			Ob.CHECK_IN_BEFORE_HOURS = model.CHECK_IN_BEFORE_HOURS;
 			Ob.CANCELLATION = model.CANCELLATION;
-			Ob.HOLE_FIRST_ARRIVAL_TIME = model.HOLE_FIRST_ARRIVAL_TIME;
-			Ob.HOLE_LAST_ARRIVAL_TIME = model.HOLE_LAST_ARRIVAL_TIME;
+			Ob.HOLE_FIRST_ARRIVAL_TIME = HoleFirstArrivalTime;
+			Ob.HOLE_LAST_ARRIVAL_TIME = HoleLastArrivalTime;
 
 			repo.Update(Ob);
 			resp.validationErrors = repo.SaveChanges();

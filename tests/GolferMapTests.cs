@@ -49,6 +49,7 @@ namespace Fenvoria.Tests
                 var grid = Data(app.Controller().GetGophieViewList("", "Admin_Name", "desc", 1, 3));
                 Assert.Equal(4, (int)grid["records"]);
                 Assert.Equal(new[] { "Di Red", "Cy Orr", "Bob Ray" }, grid["golfers"].Select(g => (string)g["Admin_Name"]));
+                Assert.Equal("Di Red", ((ViewResult)app.Controller().OrderListByGolfer((string)grid["golfers"][0]["EID"])).ViewBag.Golfer);
             }
         }
 

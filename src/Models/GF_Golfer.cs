@@ -24,7 +24,7 @@ namespace Fenvoria.Models
 
         /// <summary>
         /// The course's golfers that have a position (name, e-mail, position, number of orders): searched by name or
-        /// e-mail, sorted by sidx (a column of the row, by name when none), page 0 or rows 0 = all.
+        /// e-mail, sorted by sidx (a column of the row, by name when none), page 0 or rows 0 = all; EID is the golfer's encrypted id.
         /// </summary>
         public List<GolfersWithOrders> GetGolferByCourseIdList(string courseId, string searchText, string sidx, string sord, int page, int rows, out int totalRecords)
         {
@@ -34,6 +34,7 @@ namespace Fenvoria.Models
                 var list = db.GF_Golfer.Where(x => x.CourseID == course && x.Status != StatusType.Delete && x.Latitude != null && x.Latitude != "" && x.Longitude != null && x.Longitude != "")
                     .Select(x => new GolfersWithOrders { Id = x.ID, Admin_Name = (x.FirstName ?? "") + " " + (x.LastName ?? ""), Email = x.Email, Admin_Latitude = x.Latitude, Admin_Longitude = x.Longitude, OrderCount = db.GF_Order.Count(o => o.GolferID == x.ID) })
                     .ToList();
+                list.ForEach(x => x.EID = CommonFunctions.EncryptUrlParam(x.Id));
                 return Page(list.Where(x => Matches(searchText, x.Admin_Name, x.Email)), sidx, sord, page, rows, out totalRecords);
             }
         }

@@ -56,6 +56,7 @@ namespace Fenvoria.Models
         public string Admin_Latitude { get; set; }
         public string Admin_Longitude { get; set; }
         public int OrderCount { get; set; }
+        public string EID { get; set; }
     }
 
     public class OnLineUsers
