@@ -68,7 +68,7 @@ namespace Fenvoria.Repositories
             long courseId = LoginInfo.CourseId;
             using (var db = new FenvoriaEntities())
             {
-                db.Configuration.ProxyCreationEnabled = false;
+                db.Configuration.ProxyCreationEnabled = false; // the form reads GF_Modules after the context is gone
                 var role = db.GF_Roles.FirstOrDefault(x => x.ID == id && x.CourseID == courseId && x.Status != StatusType.Delete) ?? new GF_Roles();
                 var rights = db.GF_RoleModules.Where(x => x.RoleId == role.ID).ToList();
                 role.Modules = db.GF_Modules.OrderBy(x => x.ID).ToList()
