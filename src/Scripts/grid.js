@@ -28,12 +28,19 @@ function grid(id, url, columns, actions, extra) {
     return box;
 }
 
+// An order's items (Quantity, Name, UnitPrice, Options), a line each.
+function orderItems(list) {
+    return list.map(function (i) {
+        return i.Quantity + ' x ' + i.Name + ' @ ' + i.UnitPrice + (i.Options.length ? ' (' + i.Options.join(', ') + ')' : '');
+    }).join('<br>');
+}
+
 // Shows what GetOrderByID answers for the order in the element #details.
 function details(url, id) {
     send('GET', url, { orderID: id }).then(function (d) {
         var o = d.Records;
         document.getElementById('details').innerHTML = !o ? d.api_status : 'Order ' + o.orderID + ' of ' + o.golferName + ' at ' + o.Latitude + ', ' + o.Longitude + '<br>' +
-            o.itemsOrdered.map(function (i) { return i.Quantity + ' x ' + i.Name + ' @ ' + i.UnitPrice + (i.Options.length ? ' (' + i.Options.join(', ') + ')' : ''); }).join('<br>') +
+            orderItems(o.itemsOrdered) +
             '<br>Bill ' + o.billAmount + ', tax ' + o.TaxAmount + ', platform fee ' + o.GolferPlatformFee + ', total ' + o.Total;
     });
 }
