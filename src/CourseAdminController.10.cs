@@ -49,7 +49,7 @@ namespace Fenvoria.Controllers
                     obj.EnableSsl = smtp[0].EnableSsl;
                     obj.EnableTls = smtp[0].EnableTls;
                 }
-                ViewBag.CourseId = obj.CourseID;
+                ViewBag.CourseId = courseId;
 
                 return View(obj);
             }
@@ -73,11 +73,15 @@ namespace Fenvoria.Controllers
                 Templates model = new Templates();
                 obj.CourseID = LoginInfo.CourseId;
                 bool result = model.SaveSMTP(obj);
-                ViewBag.Message = string.Format("SMTP Details update successfully.");
+                if (result)
+                    ViewBag.Message = string.Format("SMTP Details update successfully.");
+                else
+                    ViewBag.ErrorMessage = "SMTP Details could not be saved.";
             }
             catch (Exception Ex)
             {
                 ErrorClass.WriteLog(Ex.GetBaseException(), System.Web.HttpContext.Current.Request);
+                ViewBag.ErrorMessage = "SMTP Details could not be saved.";
             }
             return View(obj);
         }
@@ -104,6 +108,7 @@ namespace Fenvoria.Controllers
         /// <summary>
         /// To test smtp
         /// </summary>
+        [HttpPost]
         public ActionResult SendEmail(string username, string from, string to, string subject, string body, string host, string password, int port, bool EnableSsl, bool EnableTls = false)
         {
             AccessModule(ModuleValues.Smtp);
@@ -162,7 +167,7 @@ namespace Fenvoria.Controllers
                                                       sidx, sord, page ?? 1, rows ?? 10, out totalRecordsCount);
                 var jsonData = new
                 {
-                    total = (totalRecordsCount + rows - 1) / rows,
+                    total = (totalRecordsCount + (rows ?? 10) - 1) / (rows ?? 10),
                     page = page,
                     records = totalRecordsCount,
                     rows = paymentprofileList.ToList(),
@@ -230,7 +235,7 @@ namespace Fenvoria.Controllers
 
                     page = page,
                     records = totalRecordsCount,
-                    total = (totalRecordsCount + rows - 1) / rows,
+                    total = (totalRecordsCount + (rows ?? 10) - 1) / (rows ?? 10),
                     userdata = "ID"
                 };
                 return Json(jsonData, JsonRequestBehavior.AllowGet);
@@ -243,6 +248,7 @@ namespace Fenvoria.Controllers
         }
 
         [SessionExpireFilter]
+        [HttpPost]
         public ActionResult UpdateFoodItemStatus(long id, string status)
         {
             AccessModule(ModuleValues.ManageFoodItems);

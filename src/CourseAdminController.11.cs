@@ -33,8 +33,7 @@ namespace Fenvoria.Controllers
             var type = PromoCodeType.GetFullPromoType(x.ReferenceType);
             var createdDate = x.CreatedDate;
             var status = x.Status == StatusType.Active ? true : false;
-            // The row is editable unless its ID equals the logged-in user's ID.
-            var isEditable = x.ID == LoginInfo.UserId ? false : true;
+            var isEditable = true;
             var encryptedId = CommonFunctions.EncryptUrlParam(x.ID);
             var isOneTimeUse = x.IsOneTimeUse ?? false ? "Yes" : "No";
             var isUsed = x.IsUsed ?? false ? "Yes" : "No";
@@ -131,8 +130,8 @@ namespace Fenvoria.Controllers
                         Name = z.Name,
                         Status = z.Status,
                         CourseID = z.CourseID,
-                        IsSelected = z.GF_CourseFoodItemOption.FirstOrDefault(o => o.GF_MenuItemOption.ID == z.ID) != null
-                            ? (z.GF_CourseFoodItemOption.FirstOrDefault().IsActive ?? false)
+                        IsSelected = z.GF_CourseFoodItemOption.FirstOrDefault(o => o.CourseID == LoginInfo.CourseId) != null
+                            ? (z.GF_CourseFoodItemOption.FirstOrDefault(o => o.CourseID == LoginInfo.CourseId).IsActive ?? false)
                             : false
                     }).ToList()
             };

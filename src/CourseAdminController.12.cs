@@ -90,6 +90,8 @@ namespace Fenvoria.Controllers
 			}
 			catch (Exception e)
 			{
+				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
+				ViewBag.ErrorMessage = "The orders could not be loaded.";
 			}
 
 			return View(new Model.AdminOrders());
@@ -231,7 +233,7 @@ namespace Fenvoria.Controllers
 			{
 				System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^(\d{1,2})/(\d{1,2})/(\d{4})\s([0-1]\d|2[0-3]):([0-5]\d)$");
 				if (reg.IsMatch(stringDate))
-					return (DateTime.ParseExact(stringDate, format, provider, DateTimeStyles.AssumeLocal));
+					return (DateTime.ParseExact(stringDate, new[] { format, "M/d/yyyy HH:mm" }, provider, DateTimeStyles.AssumeLocal));
 				else
 					return null;
 			}
@@ -369,7 +371,7 @@ namespace Fenvoria.Controllers
 				}
 				lstRecDates.Add(dates);
 			}
-			return Json(obs, JsonRequestBehavior.AllowGet);
+			return Json(lstRecDates, JsonRequestBehavior.AllowGet);
 		}
 		#endregion
 
@@ -468,7 +470,7 @@ namespace Fenvoria.Controllers
 			Ob.NO_OF_HOLES = model.NO_OF_HOLES;
 			Ob.COURSE_LENGTH = model.COURSE_LENGTH;
 			Ob.PARKING_DESC = model.PARKING_DESC;
-			Ob.USER_ID = 12171;
+			Ob.USER_ID = model.USER_ID ?? Ob.USER_ID;
 			Ob.HOLE_CLOSE_MINS = model.HOLE_CLOSE_MINS;
 			Ob.HOLE_FIRST_LAST_TIME = model.HOLE_FIRST_LAST_TIME;
 			Ob.CHECK_IN_BEFORE_HOURS = model.CHECK_IN_BEFORE_HOURS;
@@ -592,6 +594,7 @@ namespace Fenvoria.Controllers
 			catch (Exception e)
 			{
 				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
+				resp.validationErrors = new List<string> { e.GetBaseException().Message };
 			}
 			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
@@ -666,6 +669,7 @@ namespace Fenvoria.Controllers
 			catch (Exception e)
 			{
 				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
+				resp.validationErrors = new List<string> { e.GetBaseException().Message };
 			}
 
 			return Json(resp, JsonRequestBehavior.AllowGet);
@@ -700,6 +704,7 @@ namespace Fenvoria.Controllers
 			catch (Exception e)
 			{
 				ErrorClass.WriteLog(e.GetBaseException(), System.Web.HttpContext.Current.Request);
+				resp.validationErrors = new List<string> { e.GetBaseException().Message };
 			}
 
 			return Json(resp, JsonRequestBehavior.AllowGet);
@@ -943,7 +948,7 @@ namespace Fenvoria.Controllers
 			{
 				using(var cx = new FenvoriaEntities())
 				{
-					string quary = @"with aggregateData as(select GolferPlatformFee , TaxAmount  , cast(OrderDate as date) OrderDate  from GF_Order  where MONTH(OrderDate) = MONTH(GetDate()) AND YEAR(OrderDate) = YEAR(Getdate())), TotalPrice as(select sum(GolferPlatformFee) Price from aggregateData),  Tax3 as(select sum(GolferPlatformFee*0.03) Price from aggregateData), Tax1 as (select sum(GolferPlatformFee*0.01) Price from aggregateData)  select tp.Price,tax.Price, tax1.Price ,(cast(OrderDate as nvarchar(max))) Date, (select sum(TaxAmount) from aggregateData) TaxFee from aggregateData , TotalPrice tp , Tax1 tax1 , Tax3 tax group by cast(OrderDate as date),tp.Price,tax.Price,tax1.Price";
+					string quary = @"with aggregateData as(select GolferPlatformFee , TaxAmount  , cast(OrderDate as date) OrderDate  from GF_Order  where MONTH(OrderDate) = MONTH(GetDate()) AND YEAR(OrderDate) = YEAR(Getdate())), TotalPrice as(select sum(GolferPlatformFee) Price from aggregateData),  Tax3 as(select sum(GolferPlatformFee*0.03) Price from aggregateData), Tax1 as (select sum(GolferPlatformFee*0.01) Price from aggregateData)  select tp.Price,tax.Price Tax3, tax1.Price Tax1,(cast(OrderDate as nvarchar(max))) Date, (select sum(TaxAmount) from aggregateData) TaxFee from aggregateData , TotalPrice tp , Tax1 tax1 , Tax3 tax group by cast(OrderDate as date),tp.Price,tax.Price,tax1.Price";
 					var reader = (cx.Database.SqlQuery<cusgolfgrandcomm>(quary)).ToList();
 
 					var list = new List<cusgolfgrandcomm>();

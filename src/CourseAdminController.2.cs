@@ -113,7 +113,7 @@ namespace Fenvoria.Controllers
                             }).ToList();
                 var gridObj = new
                 {
-                    total = ((totalRecords + rows) - 1) / rows,
+                    total = ((totalRecords + (rows ?? 10)) - 1) / (rows ?? 10),
                     page = page,
                     records = totalRecords,
                     rows = data,
@@ -165,11 +165,15 @@ namespace Fenvoria.Controllers
         /// </summary>
         /// <param name="ids">IDs of rols which are want to delete </param>
         /// <returns>Return JsonResult . JesonResult include result and message</returns>
+        [SessionExpireFilter]
         [AcceptVerbs(HttpVerbs.Post)]
         public ActionResult DeleteRoles(long[] ids)
         {
             try
             {
+                AccessModule(ModuleValues.Role);
+                if (ViewBag.DeleteFlag != "True")
+                    return Json(new { result = "error", name = "Roles", id = "delete", message = NoRightMessage });
                 if (ids != null)
                 {
                     Role _objRoles = new Role();
@@ -327,7 +331,7 @@ namespace Fenvoria.Controllers
                     HttpPostedFileBase file = Request.Files["profileImage"];
                     if (file != null)
                     {
-                        if (file.ContentLength > 0)
+                        if (file.ContentLength > 0 && ProfileImageExtensions.Contains(Path.GetExtension(file.FileName).ToLowerInvariant()))
                         {
                             string Extension = ToProfileImageNamePart(Path.GetExtension(file.FileName));
                             string strRelativeFilePath = "/Uploads/AdminProfileImage/";
@@ -387,6 +391,11 @@ namespace Fenvoria.Controllers
             }
         }
         #endregion User Add Edit Page
+
+        /// <summary>
+        /// The only file types kept as a profile image; any other upload is not saved.
+        /// </summary>
+        private static readonly string[] ProfileImageExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp" };
 
         private static string ToProfileImageNamePart(string value)
         {

@@ -38,7 +38,7 @@ namespace Fenvoria.Controllers
 
                 var jsonData = new
                 {
-                    total = ((count + rows) - 1) / rows,
+                    total = ((count + (rows ?? 10)) - 1) / (rows ?? 10),
                     page = page,
                     records = count,
                     rows = total.ToList(),
@@ -66,12 +66,15 @@ namespace Fenvoria.Controllers
             return Json(new { type = "error", objectname = "Course User", action = "update", message = obj.Message });
         }
 
+        [SessionExpireFilterAttribute]
         [AcceptVerbs(HttpVerbs.Post)]
         public ActionResult DeleteUsers(List<long> ids)
         {
             try
             {
                 AccessModule(ModuleValues.User);
+                if (ViewBag.DeleteFlag != "True")
+                    return Json(new { type = "error", objectname = "Admin User", action = "delete", message = NoRightMessage });
                 if (ids != null)
                 {
                     Users obj = new Users();
@@ -89,6 +92,11 @@ namespace Fenvoria.Controllers
                 return null;
             }
         }
+        /// <summary>
+        /// The answer of a change that the user's role has no right to make.
+        /// </summary>
+        private const string NoRightMessage = "You have no right to do this.";
+
         /// <summary>
         /// A page of a module that the user may not read shows the NoRight view in place of its content.
         /// </summary>

@@ -27,6 +27,7 @@ namespace Fenvoria.Controllers
             ViewBag.coursedetMessage = Convert.ToString(TempData["coursedetMessage"]);
             ViewBag.courseSettings = Convert.ToString(TempData["courseSettings"]);
             ViewBag.ActiveDive = Convert.ToString(TempData["ActiveDive"]);
+            ViewBag.ErrorMessage = TempData["ErrorMessage"];
             return View(Db.GF_CourseInfo.FirstOrDefault(x => x.ID == LoginInfo.CourseId));
         }
 
@@ -64,8 +65,8 @@ namespace Fenvoria.Controllers
                 {
                     ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request);
                 }
-                // Set before a redirect, so the next request never sees this message.
-                ViewBag.ErrorMessage = ex.Message;
+                // TempData carries the message over the redirect to the GET action.
+                TempData["ErrorMessage"] = ex.Message;
             }
             // TempData is only set when the update returns true, so a failed save always leaves
             // this empty.
@@ -109,7 +110,7 @@ namespace Fenvoria.Controllers
                  {
                      ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request);
                  }
-                 ViewBag.ErrorMessage = ex.Message;
+                 TempData["ErrorMessage"] = ex.Message;
              }
             // Set on every outcome, including failure, so the redirected page can open its
             // settings section.

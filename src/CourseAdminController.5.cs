@@ -34,7 +34,7 @@ namespace Fenvoria.Controllers
                     .Select(x =>new{
                         ID=x.orderID,
                         OrderDate = x.OrderDate,
-                        TimeElapsed = TimeSpan.FromMinutes(Convert.ToDouble(x.TimeElapsed.ToString())).ToString("hh\\:mm"),
+                        TimeElapsed = ((int)(Convert.ToDouble(x.TimeElapsed.ToString()) / 60)).ToString("00") + TimeSpan.FromMinutes(Convert.ToDouble(x.TimeElapsed.ToString())).ToString("\\:mm"),
                         UserName = x.golferName,
                         OrderTotal = x.billAmount,
                         KitchenCharge = x.TaxAmount,
@@ -52,7 +52,7 @@ namespace Fenvoria.Controllers
 
                 var jsonData = new
                 {
-                    total = (totalrecords + rows - 1) / rows,
+                    total = (totalrecords + (rows ?? 10) - 1) / (rows ?? 10),
                     page = page,
                     records = totalrecords,
                     rows = temp.ToList(),
@@ -108,6 +108,9 @@ namespace Fenvoria.Controllers
         [AcceptVerbs(HttpVerbs.Post)]
         public ActionResult OrderStatus(long orderID)
         {
+            AccessModule(ModuleValues.ActiveOrders);
+            if (ViewBag.UpdateFlag != "True")
+                return Json(new { api_status = "fail", message = NoRightMessage });
             try
             {
                 Order obj = new Order();
@@ -162,7 +165,7 @@ namespace Fenvoria.Controllers
 
                 var jsonData = new
                 {
-                    total = (totalrecords + rows - 1) / rows,
+                    total = (totalrecords + (rows ?? 10) - 1) / (rows ?? 10),
                     page = page,
                     records = totalrecords,
                     rows = temp.ToList(),
@@ -178,10 +181,12 @@ namespace Fenvoria.Controllers
         }
 
         [SessionExpireFilter]
-        [HttpGet]
+        [HttpPost]
         public ActionResult AcceptRejectOrders(long orderID, string status)
         {
             AccessModule(ModuleValues.ActiveOrders);
+            if (ViewBag.UpdateFlag != "True")
+                return Json(new { api_status = "fail", message = NoRightMessage });
             try
             {
                 Order obj = new Order();
@@ -195,17 +200,19 @@ namespace Fenvoria.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         [SessionExpireFilter]
         public ActionResult OrdersPickupStatus(long orderID)
         {
             AccessModule(ModuleValues.ActiveOrders);
+            if (ViewBag.UpdateFlag != "True")
+                return Json(new { api_status = "fail", message = NoRightMessage });
             try
             {
                 Order obj = new Order();
                 resultSet res = new resultSet();
                 res = obj.PickupOrdersStatus(orderID);
-                return Json(new { api_status = res.Status == 1 ? "success" : "fail", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
+                return Json(new { api_status = res != null && res.Status == 1 ? "success" : "fail", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
@@ -213,11 +220,13 @@ namespace Fenvoria.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         [SessionExpireFilter]
         public ActionResult DeliveryOrdersStatus(long orderID)
         {
             AccessModule(ModuleValues.ActiveOrders);
+            if (ViewBag.UpdateFlag != "True")
+                return Json(new { api_status = "fail", message = NoRightMessage });
             try
             {
                 Order obj = new Order();
@@ -287,7 +296,7 @@ namespace Fenvoria.Controllers
 
                 var jsonData = new
                 {
-                    total = (totalrecords + rows - 1) / rows,
+                    total = (totalrecords + (rows ?? 10) - 1) / (rows ?? 10),
                     page = page,
                     records = totalrecords,
                     rows = temp.ToList(),
@@ -311,7 +320,7 @@ namespace Fenvoria.Controllers
             GF_PromoCode rwObj = obj.GetPromoCodeByID(GF_PromoCodeID);
             ViewBag.DiscountType = new SelectList(DiscountType.GetDiscountType(), "Tag", "Name", rwObj.DiscountType);
             ViewBag.MenuItemList = new SelectList(obj.GetMenuItemList(), "ID", "Name", rwObj.ReferenceID);
-            ViewBag.IsLoginUser = GF_PromoCodeID != 0 && GF_PromoCodeID == LoginInfo.UserId;
+            ViewBag.IsLoginUser = false;
             return View(rwObj);
         }
         #endregion

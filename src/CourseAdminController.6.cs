@@ -36,11 +36,11 @@ namespace Fenvoria.Controllers
                 ViewBag.ErrorMessage = PromoCodeObj.Message;
                 ViewBag.DiscountType = new SelectList(DiscountType.GetDiscountType(), "Tag", "Name", obj.DiscountType);
                 ViewBag.MenuItemList = new SelectList(PromoCodeObj.GetMenuItemList(), "ID", "Name", obj.ReferenceID ?? 0);
-                ViewBag.IsLoginUser = id != 0 && id == LoginInfo.UserId;
+                ViewBag.IsLoginUser = false;
                 return View(obj);
             }
         }
-        [AcceptVerbs(HttpVerbs.Get)]
+        [AcceptVerbs(HttpVerbs.Post)]
         [SessionExpireFilter]
         public ActionResult UpdatePromoCodeStatus(long id, bool status)
         {
@@ -48,12 +48,15 @@ namespace Fenvoria.Controllers
             PromoCode PromoCodeObj = new PromoCode(id);
             return PromoCodeObj.ChangeStatus(status) ? Json(new { Status = "success", Text = "Promo Code", Action = "update" }, JsonRequestBehavior.AllowGet) : Json(new { Status = "error", Text = "Promo Code", Action = "update", Message = PromoCodeObj.Message }, JsonRequestBehavior.AllowGet);
         }
-        [AcceptVerbs(HttpVerbs.Get)]
+        [AcceptVerbs(HttpVerbs.Post)]
+        [SessionExpireFilter]
         public ActionResult DeletePromoCode(List<long> ids)
         {
             try
             {
                 AccessModule(ModuleValues.PromoCode);
+                if (ViewBag.DeleteFlag != "True")
+                    return Json(new { Status = "error", Text = "Promo Code", Action = "delete", Message = NoRightMessage });
                 if (ids != null)
                 {
                     PromoCode PromoCodeObj = new PromoCode();
@@ -64,7 +67,7 @@ namespace Fenvoria.Controllers
             catch (Exception ex)
             {
                 ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request);
-                return null;
+                return Json(new { Status = "error", Text = "Promo Code", Action = "delete", Message = ex.Message }, JsonRequestBehavior.AllowGet);
             }
         }
         [HttpGet]

@@ -36,7 +36,7 @@ namespace Fenvoria.Controllers
                 var golferList = objGolfer.GetGolferByCourseIdList(Convert.ToString(LoginInfo.CourseId), searchText, sidx, sord, page ?? 1, rows ?? 10, out totalRecordsCount);
                 if (golferList != null)
                 {
-                    int? totalPages = ((totalRecordsCount + rows) - 1) / rows;
+                    int? totalPages = ((totalRecordsCount + (rows ?? 10)) - 1) / (rows ?? 10);
                     var golferResult = new { total = totalPages, page = page, records = totalRecordsCount, golfers = golferList.ToList(), id = "Id" };
                     return Json(golferResult, JsonRequestBehavior.AllowGet);
                 }
@@ -170,14 +170,14 @@ namespace Fenvoria.Controllers
                         }
                     }
 
-                    string strTitle = golfer.Admin_Name.Replace("\"", "") + "<br>" + hole + "<br>" + HoleTimerInterval;
+                    string strTitle = HttpUtility.HtmlEncode(golfer.Admin_Name.Replace("\"", "")) + "<br>" + hole + "<br>" + HoleTimerInterval;
 
                     if (jsonString == "")
                     {
                         jsonString = "{\"golfers\":[" +
                            "{\"Title\": \"" + strTitle + "\"," +
                            "\"Id\": " + golfer.Id + ", " +
-                           "\"Name\": \"" + golfer.Admin_Name.Replace(" ", "") + "\", " +
+                           "\"Name\": \"" + HttpUtility.HtmlEncode(golfer.Admin_Name.Replace(" ", "")) + "\", " +
                            "\"lat\": " + golfer.Admin_Latitude + ", " +
                            "\"lng\": " + golfer.Admin_Longitude + ", " +
                            "\"type\": \"" + pinType + "\" }";
@@ -186,7 +186,7 @@ namespace Fenvoria.Controllers
                     {
                         jsonString = jsonString + ",{\"Title\": \"" + strTitle + "\"," +
                                "\"Id\": " + golfer.Id + ", " +
-                               "\"Name\": \"" + golfer.Admin_Name.Replace(" ", "") + "\", " +
+                               "\"Name\": \"" + HttpUtility.HtmlEncode(golfer.Admin_Name.Replace(" ", "")) + "\", " +
                                "\"lat\": " + golfer.Admin_Latitude + ", " +
                                "\"lng\": " + golfer.Admin_Longitude + ", " +
                                "\"type\": \"" + pinType + "\" }";
@@ -205,13 +205,13 @@ namespace Fenvoria.Controllers
                     //skip current user.
                     if (currUser.Id == admin_rec.ID)
                         continue;
-                    string strTitle = currUser.Name.Replace("\"", "");
+                    string strTitle = HttpUtility.HtmlEncode(currUser.Name.Replace("\"", ""));
                     if (jsonString == "")
                     {
                         jsonString = "{\"golfers\":[" +
                            "{\"Title\": \"" + strTitle + "\"," +
                            "\"Id\": " + currUser.Id + ", " +
-                           "\"Name\": \"" + currUser.Name.Replace(" ", "") + "\", " +
+                           "\"Name\": \"" + HttpUtility.HtmlEncode(currUser.Name.Replace(" ", "")) + "\", " +
                            "\"lat\": \"" + currUser.Latitude + "\", " +
                            "\"lng\": \"" + currUser.Longitude + "\", " +
                            "\"type\": \"" + currUser.UserType + "\" }";
@@ -220,7 +220,7 @@ namespace Fenvoria.Controllers
                     {
                         jsonString = jsonString + ",{\"Title\": \"" + strTitle + "\"," +
                                "\"Id\": " + currUser.Id + ", " +
-                               "\"Name\": \"" + currUser.Name.Replace(" ", "") + "\", " +
+                               "\"Name\": \"" + HttpUtility.HtmlEncode(currUser.Name.Replace(" ", "")) + "\", " +
                                "\"lat\": \"" + currUser.Latitude + "\", " +
                                "\"lng\": \"" + currUser.Longitude + "\", " +
                                "\"type\": \"" + currUser.UserType + "\" }";
@@ -236,7 +236,7 @@ namespace Fenvoria.Controllers
             long countEmployee = 0;
             if (activeCourseList != null)
             {
-                countEmployee = activeCourseList.Count();
+                countEmployee = activeCourseList.Count(x => x.Id != LoginInfo.UserId);
             }
             counter = countGolfer + countEmployee;
             if (counter > 0)

@@ -109,6 +109,7 @@ namespace Fenvoria.Controllers
                 bool validRecurringCourseBuilderId = false;
                 // A fresh context is created here, so this lookup sees current database rows
                 // rather than entities already tracked by the earlier context.
+                Db.Dispose();
                 Db = new FenvoriaEntities();
                 GF_CourseBuilder searchRecurringCourseBuilderId = Db.GF_CourseBuilder.Where(x => x.CoordinateType == "O" && x.CourseID == courseID && x.Status == StatusType.Active && x.BuildBy == "CA").FirstOrDefault();
                 if (searchRecurringCourseBuilderId != null)

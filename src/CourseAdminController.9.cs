@@ -69,7 +69,7 @@ namespace Fenvoria.Controllers
             catch (Exception ex)
             {
                 _success = false;
-                ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request); _message = (ex.InnerException).ToString();
+                ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request); _message = (ex.InnerException ?? ex).ToString();
             }
 
             var result = new { _success, _message };
@@ -108,7 +108,7 @@ namespace Fenvoria.Controllers
             {
                 _success = false;
                 ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request); 
-                _message = (ex.InnerException).ToString();
+                _message = (ex.InnerException ?? ex).ToString();
             }
 
             var result = new { _success };
@@ -139,7 +139,7 @@ namespace Fenvoria.Controllers
             {
                 _success = false;
                 ErrorLibrary.ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request); 
-                _message = (ex.InnerException).ToString();
+                _message = (ex.InnerException ?? ex).ToString();
             }
             var result = new { _success, _message, _intCourseBuilderId };
             return Json(result);

@@ -42,11 +42,9 @@ namespace Fenvoria.Controllers
             Session["ForLogin"] = "Course Admin";
             if (Request.Cookies["logincauser"] != null)
             {
-                if (!String.IsNullOrEmpty(Request.Cookies["logincauser"].Values["uname"]) && !String.IsNullOrEmpty(Request.Cookies["logincauser"].Values["pwd"]))
+                if (!String.IsNullOrEmpty(Request.Cookies["logincauser"].Values["uname"]))
                 {
                     obj.UserName = Request.Cookies["logincauser"].Values["uname"];
-                    obj.Password = Request.Cookies["logincauser"].Values["pwd"];
-                    ViewBag.pwd = obj.Password;
                     obj.KeepMeLogin = true;
                 }
             }

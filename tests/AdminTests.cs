@@ -35,6 +35,8 @@ namespace Fenvoria.Tests
 			Assert.Matches(@"10\.00.*\$12\.50.*Cap.*Oak.*Paid.*Proshop", string.Join("", ((AdminOrders)((ViewResult)c.AdminOrders()).Model).lstAllOrders));
 			foreach (var page in new Func<ActionResult>[] { c.OrderDetail, c.AddCoupon, c.CreateCourse, c.DiceAndSpin, c.AdminSetting, c.AccountSetting, c.Reports, c.ImportHoles })
 				Assert.IsType<ViewResult>(page());
+			Q("INSERT INTO GF_Order(GolferID) VALUES(9)");
+			Assert.Equal("The orders could not be loaded.", ((ViewResult)C().AdminOrders()).ViewBag.ErrorMessage);
 		}
 
 		[Fact]

@@ -87,6 +87,7 @@ namespace Fenvoria.Tests
                 Assert.Equal(3, holes.Count());
                 Assert.Equal("Flag", (string)holes[1]["dragItemType"]);
 
+                Assert.False((bool)Save(app, id.ToString(), "x")["_success"]);
                 var second = Save(app, id.ToString(), "[" + H(9, "C") + "]");
                 Assert.Equal(id, (long)second["_intCourseBuilderId"]);
                 Assert.Equal(9L, app.Sql("SELECT HoleNumber FROM GF_CourseBuilderHolesDetail"));

@@ -41,6 +41,10 @@ namespace Fenvoria.Tests
                 app.Sql("INSERT INTO GF_AdminUsers (UserName, FirstName, CourseId, IsOnline, Status, Type) VALUES ('ann', 'Ann', 1, 1, 'A', 'CA'), ('kit', 'Kit', 1, 1, 'A', 'K')");
                 var refreshed = JObject.Parse((string)Data(app.Controller().RefreshGolfersOnMap())["golfers"])["golfers"].Select(g => g["Name"] + ":" + g["type"]);
                 Assert.Equal("AnnLee:blue,BobRay:green,CyOrr:orange,DiRed:red,Kit:K", string.Join(",", refreshed));
+                app.Sql("UPDATE GF_Golfer SET FirstName = 'A<b>' WHERE ID = 1");
+                var marked = Data(app.Controller().RefreshGolfersOnMap());
+                Assert.Equal(5, (int)marked["golferLength"]);
+                Assert.StartsWith("A&lt;b&gt; Lee<br>", (string)JObject.Parse((string)marked["golfers"])["golfers"][0]["Title"]);
 
                 app.Sql("INSERT INTO GF_CourseBuilder (ID, CourseID, CoordinateType) VALUES (3, 1, 'O'); INSERT INTO GF_CourseBuilderHolesDetail (CourseBuilderID, HoleNumber, DragItemType) VALUES (3, 1, 'T')");
                 var hole = Data(app.Controller().GetCourseHoleDetails())["golfers"].Single();

@@ -13,7 +13,7 @@ namespace Fenvoria.Tests
 				C().importHole(new GF_CourseBuilderHolesDetail { CourseBuilderID = 1, HoleNumber = 3, Par = par });
 			Assert.Equal("1|5", Q("SELECT COUNT(*)||'|'||MAX(Par) FROM GF_CourseBuilderHolesDetail"));
 			Assert.Contains("\"holeNo\":3", Js(C().importSubEditHoles(1, 1)));
-			Assert.Contains("\"Par\":5", Js(C().importSubCourseRecDates(1, 1)));
+			Assert.StartsWith("[[\"\\/Date(", Js(C().importSubCourseRecDates(1, 1)));
 		}
 
 		[Fact]
@@ -30,12 +30,12 @@ namespace Fenvoria.Tests
 		[Fact]
 		public void HistoryEditsDatesAndApproveToggle()
 		{
-			Q("INSERT INTO GF_CourseBuilderHolesDetail(ID,CourseBuilderID) VALUES(1,1);INSERT INTO GF_CourseInfo(ID,IS_IMPORTED) VALUES(1,0);INSERT INTO GF_CourseBuilderExtraPackageInfo(ID) VALUES(1);INSERT INTO GF_PartTime_MemberClosePolicy(ID) VALUES(1)");
+			Q("INSERT INTO GF_CourseBuilderHolesDetail(ID,CourseBuilderID) VALUES(1,1);INSERT INTO GF_CourseInfo(ID,IS_IMPORTED,USER_ID) VALUES(1,0,7);INSERT INTO GF_CourseBuilderExtraPackageInfo(ID) VALUES(1);INSERT INTO GF_PartTime_MemberClosePolicy(ID) VALUES(1)");
 			C("DateRegularStart=03/15/2026 08:30&DateRegularEnd=2026-03-16").editHoleHistory(new GF_CourseBuilderHolesDetail { ID = 1, Par = 3 });
-			C("HoleFirstArrivalTime=01/02/2027 07:00").editCourseInfoHistory(new Fenvoria.Model.CourseDetail { ID = 1, COURSE_NAME = "E" });
+			C("HoleFirstArrivalTime=1/2/2027 07:00").editCourseInfoHistory(new Fenvoria.Model.CourseDetail { ID = 1, COURSE_NAME = "E" });
 			C().editPackageHistory(new GF_CourseBuilderExtraPackageInfo { ID = 1, PackageTitle = "D" });
 			C().editParMemberHistory(new GF_PartTime_MemberClosePolicy { ID = 1, StartTime = "7" });
-			Assert.Equal("2026-03-15 08:30:00|3|E2027-01-02 07:00:00D7", Q("SELECT DateRegularStart||'|'||Par||'|'||IFNULL(DateRegularEnd,'')||COURSE_NAME||HOLE_FIRST_ARRIVAL_TIME||PackageTitle||StartTime FROM GF_CourseBuilderHolesDetail,GF_CourseInfo,GF_CourseBuilderExtraPackageInfo,GF_PartTime_MemberClosePolicy"));
+			Assert.Equal("2026-03-15 08:30:00|3|E72027-01-02 07:00:00D7", Q("SELECT DateRegularStart||'|'||Par||'|'||IFNULL(DateRegularEnd,'')||COURSE_NAME||USER_ID||HOLE_FIRST_ARRIVAL_TIME||PackageTitle||StartTime FROM GF_CourseBuilderHolesDetail,GF_CourseInfo,GF_CourseBuilderExtraPackageInfo,GF_PartTime_MemberClosePolicy"));
 			var toggled = "";
 			for (var i = 0; i < 2; i++, toggled += Q("SELECT IS_IMPORTED FROM GF_CourseInfo"))
 				C().Approvedunapproved(1);

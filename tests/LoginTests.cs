@@ -26,6 +26,9 @@ namespace Fenvoria.Tests
                 var model = (LogInModel)((ViewResult)app.Controller().LogIn()).Model;
                 Assert.Equal("ann", model.UserName);
                 Assert.True(model.KeepMeLogin);
+                Assert.Null(model.Password);
+                LoginInfo.CreateLoginSession(LoginType.CourseAdmin, 1, 1, "", "", "ann", "secret", "", "", "CA", null, "", true, 0, "", false, "", "");
+                Assert.Null(HttpContext.Current.Response.Cookies["logincauser"]["pwd"]);
 
                 app.Request("http://127.0.0.1/CourseAdmin/LogIn", "");
                 var controller = app.Controller();

@@ -1,5 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Web;
 using System.Web.Mvc;
+using System.Web.Routing;
+using Fenvoria.Controllers;
 using Fenvoria.Models;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -51,6 +55,9 @@ namespace Fenvoria.Tests
                 Assert.Equal("3 Super Admin Cook", J(g, "records") + " " + J(g, "rows[0].UserType") + " " + J(g, "rows[0].RoleType"));
                 Assert.Equal("error success error success A D", J(c.UpdateUserStatus(1, false), "type") + " " + J(c.UpdateUserStatus(4, false), "type") + " " +
                     J(c.DeleteUsers(new List<long> { 1 }), "type") + " " + J(c.DeleteUsers(new List<long> { 4 }), "type") + " " + Status(app, "AdminUsers", 1) + " " + Status(app, "AdminUsers", 4));
+                c.ControllerContext = new ControllerContext(new Upload(), new RouteData(), c);
+                c.UserAddEdit("", kit);
+                Assert.False(Directory.Exists(app.Folder + "/Uploads"));
             }
         }
 
@@ -77,6 +84,54 @@ namespace Fenvoria.Tests
                 }
                 Assert.Equal(" TrueTrueFalse;NoRight FalseTrueFalse;", flags);
                 Assert.Equal(12L, app.Sql("SELECT COUNT(*) FROM GF_RoleModules"));
+            }
+        }
+
+        [Fact]
+        public void DeletesAndStatusChangesNeedALoginAPostAndTheRight()
+        {
+            using (var app = new TestApp())
+            {
+                var c = app.Controller();
+                var d = new ReflectedControllerDescriptor(typeof(CourseAdminController));
+                foreach (var a in new[] { "AcceptRejectOrders", "OrdersPickupStatus", "DeliveryOrdersStatus", "UpdatePromoCodeStatus", "DeletePromoCode", "UpdateFoodItemStatus", "SendEmail" })
+                    Assert.Null(d.FindAction(c.ControllerContext, a));
+                foreach (var a in new[] { "DeleteRoles", "DeleteUsers", "DeletePromoCode" })
+                    Assert.True(typeof(CourseAdminController).GetMethod(a).IsDefined(typeof(SessionExpireFilterAttribute), false));
+                app.Sql("INSERT INTO GF_AdminUsers (ID, UserName, Type, CourseId, Status, RoleId) VALUES (5, 'kit', 'K', 1, 'A', 1); INSERT INTO GF_Roles VALUES (1, 'Cook', 1, 'A', null)");
+                app.LogIn(5, 1, UserType.Kitchen);
+                c = app.Controller();
+                foreach (var r in new[] { c.DeleteRoles(new long[] { 1 }), c.DeleteUsers(new List<long> { 5 }), c.DeletePromoCode(new List<long> { 1 }), c.OrderStatus(1), c.AcceptRejectOrders(1, "A"), c.OrdersPickupStatus(1), c.DeliveryOrdersStatus(1) })
+                    Assert.Contains("You have no right to do this.", JObject.FromObject(((JsonResult)r).Data).ToString());
+                Assert.Equal("AA", app.Sql("SELECT Status FROM GF_Roles") + "" + Status(app, "AdminUsers", 5));
+            }
+        }
+
+        /// <summary>A request that posts the file a.aspx as the profile image.</summary>
+        class Upload : HttpContextWrapper
+        {
+            public Upload() : base(HttpContext.Current) { }
+            public override HttpRequestBase Request => new FileRequest();
+            public override HttpServerUtilityBase Server => new Paths();
+            class Paths : HttpServerUtilityBase
+            {
+                public override string MapPath(string path) => System.AppDomain.CurrentDomain.GetData(".appPath") + path;
+            }
+            class FileRequest : HttpRequestWrapper
+            {
+                public FileRequest() : base(HttpContext.Current.Request) { }
+                public override HttpFileCollectionBase Files => new FileList();
+            }
+            class FileList : HttpFileCollectionBase
+            {
+                public override int Count => 1;
+                public override HttpPostedFileBase this[string name] => new PostedFile();
+            }
+            class PostedFile : HttpPostedFileBase
+            {
+                public override string FileName => "a.aspx";
+                public override int ContentLength => 1;
+                public override void SaveAs(string filename) => File.WriteAllText(filename, "x");
             }
         }
 

@@ -288,6 +288,7 @@ CREATE TABLE GF_CourseFoodItemDetail (
 CREATE TABLE GF_CourseFoodItemOption (
     ID INTEGER PRIMARY KEY AUTOINCREMENT,
     MenuOptionID INTEGER NOT NULL,
+    CourseID INTEGER,
     IsActive BIT
 );
 

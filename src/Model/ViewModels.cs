@@ -89,6 +89,7 @@ namespace Fenvoria.Model
     public class CourseDetail
     {
         public long ID { get; set; }
+        public long? USER_ID { get; set; }
         public string COURSE_NAME { get; set; }
         public string CITY_NAME { get; set; }
         public string STATE_NAME { get; set; }
@@ -110,6 +111,8 @@ namespace Fenvoria.Model
     public class cusgolfgrandcomm
     {
         public decimal? Price { get; set; }
+        public decimal? Tax3 { get; set; }
+        public decimal? Tax1 { get; set; }
         public string Date { get; set; }
         public decimal? TaxFee { get; set; }
     }

@@ -374,6 +374,7 @@ namespace Fenvoria.Models
     {
         public long ID { get; set; }
         public long MenuOptionID { get; set; }
+        public long? CourseID { get; set; }
         public bool? IsActive { get; set; }
         [ForeignKey("MenuOptionID"), ScriptIgnore]
         public virtual GF_MenuItemOption GF_MenuItemOption { get; set; }

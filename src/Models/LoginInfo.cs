@@ -55,7 +55,6 @@ namespace Fenvoria.Models
             if (keepMeLogin)
             {
                 cookie.Values["uname"] = userName;
-                cookie.Values["pwd"] = password;
                 cookie.Expires = DateTime.Now.AddDays(30);
             }
             else

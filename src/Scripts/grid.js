@@ -7,7 +7,7 @@ function grid(id, url, columns, actions, extra) {
         '<table border="1"><thead><tr>' + columns.map(function (c) { return '<th>' + c + '</th>'; }).join('') +
         '<th></th></tr></thead><tbody></tbody></table>' +
         '<p><button class="prev">&lt;</button> <span class="info"></span> <button class="next">&gt;</button></p>';
-    function value(row, key) { var v = row.cell ? row.cell[key] : row[key]; return v === null || v === undefined ? '' : v; }
+    function value(row, key) { var v = row.cell ? row.cell[key] : row[key]; return v === null || v === undefined ? '' : text(v); }
     function load() {
         var query = Object.assign({}, state, extra ? extra() : {});
         fetch(url + '?' + new URLSearchParams(query), { credentials: 'same-origin' }).then(function (r) { return r.json(); }).then(function (data) {
@@ -28,6 +28,9 @@ function grid(id, url, columns, actions, extra) {
     return box;
 }
 
+// A value shown as text, not as markup.
+function text(v) { return String(v).replace(/&/g, '&amp;').replace(/</g, '&lt;'); }
+
 // An order's items (Quantity, Name, UnitPrice, Options), a line each.
 function orderItems(list) {
     return list.map(function (i) {
@@ -39,7 +42,7 @@ function orderItems(list) {
 function details(url, id) {
     send('GET', url, { orderID: id }).then(function (d) {
         var o = d.Records;
-        document.getElementById('details').innerHTML = !o ? d.api_status : 'Order ' + o.orderID + ' of ' + o.golferName + ' at ' + o.Latitude + ', ' + o.Longitude + '<br>' +
+        document.getElementById('details').innerHTML = !o ? d.api_status : 'Order ' + o.orderID + ' of ' + text(o.golferName) + ' at ' + o.Latitude + ', ' + o.Longitude + '<br>' +
             orderItems(o.itemsOrdered) +
             '<br>Bill ' + o.billAmount + ', tax ' + o.TaxAmount + ', platform fee ' + o.GolferPlatformFee + ', total ' + o.Total;
     });
