@@ -34,7 +34,7 @@ namespace Fenvoria.Controllers
                     .Select(x =>new{
                         ID=x.orderID,
                         OrderDate = x.OrderDate,
-                        TimeElapsed = ((int)(Convert.ToDouble(x.TimeElapsed.ToString()) / 60)).ToString("00") + TimeSpan.FromMinutes(Convert.ToDouble(x.TimeElapsed.ToString())).ToString("\\:mm"),
+                        TimeElapsed = ((int)(x.TimeElapsed / 60)).ToString("00") + TimeSpan.FromMinutes(Convert.ToDouble(x.TimeElapsed.ToString())).ToString("\\:mm"),
                         UserName = x.golferName,
                         OrderTotal = x.billAmount,
                         KitchenCharge = x.TaxAmount,
