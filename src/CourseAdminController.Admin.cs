@@ -18,7 +18,6 @@ using System.Text.RegularExpressions;
 using System.Data.Entity.Core.Objects;
 using System.Data.SqlClient;
 using System.Web.Script.Serialization;
-using IntervalSet = System.Collections.Generic.List<System.DateTime>;
 namespace Fenvoria.Controllers
 {
 	public partial class CourseAdminController : Controller
@@ -343,7 +342,7 @@ namespace Fenvoria.Controllers
 		[HttpPost]
 		public ActionResult importSubCourseRecDates(long courseID, long intCourseBuilderId)
 		{
-			List<IntervalSet> lstRecDates = new List<IntervalSet>();
+			List<List<DateTime>> lstRecDates = new List<List<DateTime>>();
 			var courseInfo = Db.GF_CourseInfo.FirstOrDefault(k => k.ID == courseID);
 			var obs = Db.GF_CourseBuilderHolesDetail.Where(x => x.CourseBuilderID == intCourseBuilderId).ToList();
 
@@ -351,7 +350,7 @@ namespace Fenvoria.Controllers
 			foreach (var item in obs)
 			{
 
-				IntervalSet dates = new IntervalSet();
+				List<DateTime> dates = new List<DateTime>();
 				if (item.DateRegularStart != null)
 				{
 					dates.Add((DateTime)item.DateRegularStart);
@@ -949,9 +948,9 @@ namespace Fenvoria.Controllers
 				using(var cx = new FenvoriaEntities())
 				{
 					string quary = @"with aggregateData as(select GolferPlatformFee , TaxAmount  , cast(OrderDate as date) OrderDate  from GF_Order  where MONTH(OrderDate) = MONTH(GetDate()) AND YEAR(OrderDate) = YEAR(Getdate())), TotalPrice as(select sum(GolferPlatformFee) Price from aggregateData),  Tax3 as(select sum(GolferPlatformFee*0.03) Price from aggregateData), Tax1 as (select sum(GolferPlatformFee*0.01) Price from aggregateData)  select tp.Price,tax.Price Tax3, tax1.Price Tax1,(cast(OrderDate as nvarchar(max))) Date, (select sum(TaxAmount) from aggregateData) TaxFee from aggregateData , TotalPrice tp , Tax1 tax1 , Tax3 tax group by cast(OrderDate as date),tp.Price,tax.Price,tax1.Price";
-					var reader = (cx.Database.SqlQuery<cusgolfgrandcomm>(quary)).ToList();
+					var reader = (cx.Database.SqlQuery<CommissionReportRow>(quary)).ToList();
 
-					var list = new List<cusgolfgrandcomm>();
+					var list = new List<CommissionReportRow>();
 					foreach(var x in reader)
 					{
 						if(list.Any(y => y.Date == x.Date) == false)

@@ -57,10 +57,10 @@ namespace Fenvoria.Controllers
         public ActionResult GetGolferData(string msgfrom, string msgto, string msg, string IsMessagesFromGolfer, string IsMessagesToGolfer)
         {
             AccessModule(ModuleValues.AllRights);
-            string cancelUrl = ConfigClass.GolferApiService + GolferApiName.MsgGolfers + "SendMessage";
+            string sendMessageUrl = ConfigClass.GolferApiService + GolferApiName.MsgGolfers + "SendMessage";
             string filterParam = "MsgFrom=" + HttpUtility.UrlEncode(msgfrom) + "&MsgToList=" + HttpUtility.UrlEncode(msgto) + "&Message=" + HttpUtility.UrlEncode(msg) + "&IsMessagesFromGolfer=0&IsMessagesToGolfer=1";
-            MyWebRequest request = new MyWebRequest(cancelUrl, "POST", filterParam);
-            string result = request.GetResponse();
+            MyWebRequest request = new MyWebRequest(sendMessageUrl, "POST", filterParam);
+            request.GetResponse();
             return Json(new { status = true });
         }
 
@@ -101,10 +101,10 @@ namespace Fenvoria.Controllers
                     string sCurrentHoleTime = "";
                     string totalMinutes = "";
                     string roundStatus = "";
-                    long ts = 0;
+                    long lastIdleTime = 0;
                     Dictionary<string, string> hole_Time_list = new Dictionary<string, string>();
 
-                    CommonFunctions.GetGolferHoleInformation(Convert.ToInt64(LoginInfo.CourseId), Convert.ToInt64(golfer.Id), out hole, out sCurrentHoleTime, out ts, out HoleTimerInterval, out hole_Time_list, out roundStatus, out totalMinutes);
+                    CommonFunctions.GetGolferHoleInformation(LoginInfo.CourseId, golfer.Id, out hole, out sCurrentHoleTime, out lastIdleTime, out HoleTimerInterval, out hole_Time_list, out roundStatus, out totalMinutes);
 
                     if (roundStatus == "No round started yet.")
                     {
@@ -156,11 +156,11 @@ namespace Fenvoria.Controllers
                     }
                     else
                     {
-                        if (ts > 20)
+                        if (lastIdleTime > 20)
                         {
                             pinType = "red";
                         }
-                        else if (ts > 15)
+                        else if (lastIdleTime > 15)
                         {
                             pinType = "orange";
                         }

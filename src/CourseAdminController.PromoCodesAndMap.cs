@@ -233,7 +233,7 @@ namespace Fenvoria.Controllers
                     long lastIdleTime = 0;
                     Dictionary<string, string> holes = new Dictionary<string, string>();
 
-                    CommonFunctions.GetGolferHoleInformation(Convert.ToInt64(LoginInfo.CourseId), Convert.ToInt64(i.Id), out currentHole, out currentHoleTime, out lastIdleTime, out actualTime, out holes, out pinStatus, out actualTee);
+                    CommonFunctions.GetGolferHoleInformation(LoginInfo.CourseId, i.Id, out currentHole, out currentHoleTime, out lastIdleTime, out actualTime, out holes, out pinStatus, out actualTee);
                     if (pinStatus == "No round started yet.")
                     {
                         if (currentHole == "" || currentHole == "0")

@@ -30,10 +30,9 @@ namespace Fenvoria.Controllers
                 AccessModule(ModuleValues.Smtp);
                 GF_SMTPSettings obj = new GF_SMTPSettings();
                long courseId = LoginInfo.CourseId;
-                Templates obj1 = new Templates();
+                Templates templates = new Templates();
 
-                List<GF_SMTPSettings> smtp = new List<GF_SMTPSettings>();
-                smtp = obj1.GetSMTPSettings(courseId);
+                List<GF_SMTPSettings> smtp = templates.GetSMTPSettings(courseId);
                 ViewBag.orgEditId = courseId;
                 ViewBag.isSMTPDetails = true;
                 ViewBag.Isedit = "0";
@@ -112,7 +111,7 @@ namespace Fenvoria.Controllers
         public ActionResult SendEmail(string username, string from, string to, string subject, string body, string host, string password, int port, bool EnableSsl, bool EnableTls = false)
         {
             AccessModule(ModuleValues.Smtp);
-            bool customerStatus = false;
+            bool isSent = false;
             try
             {
 
@@ -131,15 +130,15 @@ namespace Fenvoria.Controllers
                     client.EnableSsl = true;
                 }
                 client.Send(from, to, subject, body);
-                customerStatus = true;
+                isSent = true;
             }
 
             catch (Exception ex)
             {
                 ErrorClass.WriteLog(ex.GetBaseException(), System.Web.HttpContext.Current.Request);
-                customerStatus = false;
+                isSent = false;
             }
-            return Json(new { result = customerStatus });
+            return Json(new { result = isSent });
         }
         #endregion
         #region MessageCenter
@@ -163,14 +162,14 @@ namespace Fenvoria.Controllers
                 FenvoriaEntities Db = new FenvoriaEntities();
                 GF_Golfer obj = new GF_Golfer();
                 int totalRecordsCount = 0;
-                List<OnLineUsers> paymentprofileList = obj.GetOnlineGolferListByCourseIdList(Convert.ToString(LoginInfo.CourseId), LoginInfo.UserId, "0", type, status, searchText,
+                List<OnLineUsers> onlineGolfers = obj.GetOnlineGolferListByCourseIdList(Convert.ToString(LoginInfo.CourseId), LoginInfo.UserId, "0", type, status, searchText,
                                                       sidx, sord, page ?? 1, rows ?? 10, out totalRecordsCount);
                 var jsonData = new
                 {
                     total = (totalRecordsCount + (rows ?? 10) - 1) / (rows ?? 10),
                     page = page,
                     records = totalRecordsCount,
-                    rows = paymentprofileList.ToList(),
+                    rows = onlineGolfers.ToList(),
                     userdata = "Id"
                 };
                 return Json(jsonData, JsonRequestBehavior.AllowGet);

@@ -18,7 +18,7 @@ namespace Fenvoria.Controllers
             {
                 Users obj = new Users();
                 int count = 0;
-                var total = obj.GetCourseUsers(searchText, sidx, sord, page ?? 1, rows ?? 10, out count).AsEnumerable().Select(x => new
+                var users = obj.GetCourseUsers(searchText, sidx, sord, page ?? 1, rows ?? 10, out count).AsEnumerable().Select(x => new
                 {
                     ID = x.ID,
                     UserName = x.UserName,
@@ -41,7 +41,7 @@ namespace Fenvoria.Controllers
                     total = ((count + (rows ?? 10)) - 1) / (rows ?? 10),
                     page = page,
                     records = count,
-                    rows = total.ToList(),
+                    rows = users.ToList(),
                     sidx = "ID"
                 };
 

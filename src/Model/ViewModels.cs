@@ -108,7 +108,7 @@ namespace Fenvoria.Model
     }
 
     /// <summary>A row of the commission report.</summary>
-    public class cusgolfgrandcomm
+    public class CommissionReportRow
     {
         public decimal? Price { get; set; }
         public decimal? Tax3 { get; set; }
