@@ -111,7 +111,7 @@ namespace Fenvoria.Controllers
                 // rather than entities already tracked by the earlier context.
                 Db.Dispose();
                 Db = new FenvoriaEntities();
-                GF_CourseBuilder searchRecurringCourseBuilderId = Db.GF_CourseBuilder.Where(x => x.CoordinateType == "O" && x.CourseID == courseID && x.Status == StatusType.Active && x.BuildBy == "CA").FirstOrDefault();
+                GF_CourseBuilder searchRecurringCourseBuilderId = Db.GF_CourseBuilder.Where(x => x.CoordinateType == CoordinateType.LoadOriginal && x.CourseID == courseID && x.Status == StatusType.Active && x.BuildBy == "CA").FirstOrDefault();
                 if (searchRecurringCourseBuilderId != null)
                 {
                     // Convert.ToInt64 throws a FormatException if the session value is not

@@ -189,7 +189,7 @@ namespace Fenvoria.Controllers
                         if (_intCourseBuilderId > 0)
                         {
                             _objCourseDetail = (from x in Db.GF_CourseBuilder
-                                                where x.CoordinateType == "O" &&
+                                                where x.CoordinateType == CoordinateType.LoadOriginal &&
                                                 x.CourseID == _courseID &&
                                                 x.Status == StatusType.Active &&
                                                 x.BuildBy == "CA"

@@ -15,8 +15,8 @@ namespace Fenvoria.Controllers
     {
         public ActionResult GetCourseHoleDetails()
         {
-            long cID = Convert.ToInt64(LoginInfo.CourseId);
-            var courseBuilderID = Db.GF_CourseBuilder.FirstOrDefault(x => x.CourseID == cID && x.CoordinateType == "O");
+            long cID = LoginInfo.CourseId;
+            var courseBuilderID = Db.GF_CourseBuilder.FirstOrDefault(x => x.CourseID == cID && x.CoordinateType == CoordinateType.LoadOriginal);
             var courseRec = Db.GF_CourseBuilderRecDates.FirstOrDefault(x => x.RecDate == DateTime.Now);
             var golferList = courseBuilderID == null ? null
                               : Db.GF_CourseBuilderHolesDetail.ToList().Where(x => x.CourseBuilderID == courseBuilderID.ID)
