@@ -189,8 +189,6 @@ namespace Fenvoria.Controllers
 		[HttpPost]
 		public JsonResult importHole(GF_CourseBuilderHolesDetail model)
 		{
-			GF_CourseBuilderHolesDetail ob2 = new GF_CourseBuilderHolesDetail();
-
 			EFRepositry<GF_CourseBuilderHolesDetail> repo2 = new EFRepositry<GF_CourseBuilderHolesDetail>();
 			AdmResp reso2 = new AdmResp();
 			model.BlackTeeYards = Convert.ToInt32(model.BlackTeeYards);
@@ -201,7 +199,7 @@ namespace Fenvoria.Controllers
 			model.RedTeeYards = Convert.ToInt32(model.RedTeeYards);
 
 
-			ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNumber == model.HoleNumber);
+			GF_CourseBuilderHolesDetail ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNumber == model.HoleNumber);
 			if (ob2 == null)
 			{
 				repo2.Insert(model);
@@ -402,11 +400,10 @@ namespace Fenvoria.Controllers
 			DateTime? DatePrivilageEnd = setConvertDateTime(Request["DatePrivilageEnd"], "MM/dd/yyyy HH:mm");
 
 
-			GF_CourseBuilderHolesDetail Ob2 = new GF_CourseBuilderHolesDetail();
 			EFRepositry<GF_CourseBuilderHolesDetail> repo2 = new EFRepositry<GF_CourseBuilderHolesDetail>();
 			AdmResp reso2 = new AdmResp();
 
-			Ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.ID == model.ID);
+			GF_CourseBuilderHolesDetail Ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.ID == model.ID);
 
 			Ob2.DateRegularStart = DateRegularStart;
 			Ob2.DateRegularEnd = DateRegularEnd;

@@ -18,8 +18,7 @@ namespace Fenvoria.Controllers
             bool _success = false;
             string _message = "";
 
-            long _courseID = 0;
-            _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
+            long _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
 
             try
             {
@@ -83,8 +82,7 @@ namespace Fenvoria.Controllers
             bool _success = false;
             string _message = "";
 
-            long _courseID = 0;
-            _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
+            long _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
 
             try
             {
@@ -126,9 +124,9 @@ namespace Fenvoria.Controllers
             try
             {
                 GF_CourseBuilder _objCourseBulilder = new GF_CourseBuilder();
-                var _lstHoleDetail = (List<courseHoleDetail>)JsonConvert.DeserializeObject(holesDetail, (typeof(List<courseHoleDetail>)));
+                var _lstHoleDetail = JsonConvert.DeserializeObject<List<courseHoleDetail>>(holesDetail);
                 string _strMessage = "";
-                var _status = _objCourseBulilder.SaveCourseBuilder(buildBy, courseid, golferComments, title, coordinateType, dateFrom, dateTo, CourseBuilderId, status, _lstHoleDetail, callfrom,out _strMessage, out _intCourseBuilderId);
+                _objCourseBulilder.SaveCourseBuilder(buildBy, courseid, golferComments, title, coordinateType, dateFrom, dateTo, CourseBuilderId, status, _lstHoleDetail, callfrom,out _strMessage, out _intCourseBuilderId);
 
                 _success = true;
 
@@ -151,8 +149,7 @@ namespace Fenvoria.Controllers
         {
             string _Message = "";
 
-            long _courseID = 0;
-            _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
+            long _courseID = SelectedCourseID == 0 ? LoginInfo.CourseId : SelectedCourseID;
 
             long _intCourseBuilderId = 0;
 
@@ -169,9 +166,9 @@ namespace Fenvoria.Controllers
                     
                     using (Db = new FenvoriaEntities())
                     {
-                        if (!string.IsNullOrEmpty(Convert.ToString(courseBuilderId)))
+                        if (!string.IsNullOrEmpty(courseBuilderId))
                         {
-                            if (Convert.ToString(courseBuilderId) != "0")
+                            if (courseBuilderId != "0")
                             {
                                 try
                                 {
@@ -196,7 +193,7 @@ namespace Fenvoria.Controllers
                                                 select x).FirstOrDefault();
                             if (_objCourseDetail != null)
                             {
-                                if (_objCourseDetail.ID == Convert.ToInt64(_intCourseBuilderId))
+                                if (_objCourseDetail.ID == _intCourseBuilderId)
                                 {
                                     _isEditMode = true;
                                 }
@@ -244,7 +241,7 @@ namespace Fenvoria.Controllers
                                 if (_isEditMode == false)
                                 {
                                     GF_CourseBuilder _objCourseDetailNew = new GF_CourseBuilder();
-                                    bool _bUpdRec = _objCourseDetailNew.UpdateRecDates(coursebuildertitle, ref _intCourseBuilderId);
+                                    _objCourseDetailNew.UpdateRecDates(coursebuildertitle, ref _intCourseBuilderId);
                                 } 
                             }
                             else

@@ -249,7 +249,6 @@ namespace Fenvoria.Controllers
             ViewBag.CourseLogin = LoginInfo.FirstName;
 
             // Get Course info start
-            var data = "true";
             var CourseList = Db.GF_CourseInfo.Where(x => x.ID == LoginInfo.CourseId);
             string iLatitude = "";
             string iLongitude = "";
@@ -268,7 +267,7 @@ namespace Fenvoria.Controllers
 
             var result = new
             {
-                status = data,
+                status = "true",
                 golfers = jsonString,
                 golferLength = counter
             };

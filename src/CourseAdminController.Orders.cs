@@ -34,7 +34,7 @@ namespace Fenvoria.Controllers
                     .Select(x =>new{
                         ID=x.orderID,
                         OrderDate = x.OrderDate,
-                        TimeElapsed = ((int)(x.TimeElapsed / 60)).ToString("00") + TimeSpan.FromMinutes(Convert.ToDouble(x.TimeElapsed.ToString())).ToString("\\:mm"),
+                        TimeElapsed = ((int)(x.TimeElapsed / 60)).ToString("00") + TimeSpan.FromMinutes(x.TimeElapsed).ToString("\\:mm"),
                         UserName = x.golferName,
                         OrderTotal = x.billAmount,
                         KitchenCharge = x.TaxAmount,
@@ -114,8 +114,7 @@ namespace Fenvoria.Controllers
             try
             {
                 Order obj = new Order();
-                resultSet res = new resultSet();
-                res = obj.changeOrderStatus(orderID);
+                resultSet res = obj.changeOrderStatus(orderID);
                 return Json(new { api_status = "success", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -190,8 +189,7 @@ namespace Fenvoria.Controllers
             try
             {
                 Order obj = new Order();
-                resultSet res = new resultSet();
-                res = obj.AcceptRejectOrdersStatus(orderID, status);
+                resultSet res = obj.AcceptRejectOrdersStatus(orderID, status);
                 return Json(new { api_status = "success", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -210,8 +208,7 @@ namespace Fenvoria.Controllers
             try
             {
                 Order obj = new Order();
-                resultSet res = new resultSet();
-                res = obj.PickupOrdersStatus(orderID);
+                resultSet res = obj.PickupOrdersStatus(orderID);
                 return Json(new { api_status = res != null && res.Status == 1 ? "success" : "fail", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -230,8 +227,7 @@ namespace Fenvoria.Controllers
             try
             {
                 Order obj = new Order();
-                resultSet res = new resultSet();
-                res = obj.DeliveryOrdersStatus(orderID);
+                resultSet res = obj.DeliveryOrdersStatus(orderID);
                 return Json(new { api_status = res != null ? res.Status == 1 ? "success" : "fail" : "fail", message = res != null ? res.Error : "" }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
@@ -245,7 +241,7 @@ namespace Fenvoria.Controllers
         {
             Order obj = new Order();
             int totalrecords = 0;
-            var temp = obj.viewIncommingOrders(string.Empty, "orderID", "desc", 1, 10, ref totalrecords);
+            obj.viewIncommingOrders(string.Empty, "orderID", "desc", 1, 10, ref totalrecords);
             return Json(new { api_status = "success", Count = totalrecords }, JsonRequestBehavior.AllowGet);
         }
 

@@ -22,9 +22,8 @@ namespace Fenvoria.Controllers
         {
             long id = DecryptUrlParam(eid);
             AccessModule(ModuleValues.PromoCode);
-            bool IsPromoCodeSave = false;
             PromoCode PromoCodeObj = new PromoCode(id);
-            IsPromoCodeSave = PromoCodeObj.Save(obj);
+            bool IsPromoCodeSave = PromoCodeObj.Save(obj);
             if (IsPromoCodeSave)
             {
                 string messagetext = "Promo Code";
@@ -91,9 +90,8 @@ namespace Fenvoria.Controllers
         public ActionResult IssuePromoCode(string eid, GF_PromoCode obj)
         {
             AccessModule(ModuleValues.PromoCode);
-            bool IsPromoCodeIssue = false;
             PromoCode PromoCodeObj = new PromoCode();
-            IsPromoCodeIssue = PromoCodeObj.IssuePromoCode(obj);
+            bool IsPromoCodeIssue = PromoCodeObj.IssuePromoCode(obj);
             var GolferData = Db.GF_Order.FirstOrDefault(x => x.ID == obj.OrderID);
             var eidNew = "0";
             if (GolferData != null)
@@ -102,7 +100,6 @@ namespace Fenvoria.Controllers
             }
             if (IsPromoCodeIssue)
             {
-                string messagetext = "Promo Code";
                 TempData["Message"] = "Promo Code has been issued.";
                 return Redirect("OrderListByGolfer?eid=" + eidNew);
             }
@@ -161,12 +158,11 @@ namespace Fenvoria.Controllers
                             UserAutoLogoutSchedularMinutes = 0;
                         }
 
-                        int TimeDifferenceInMinutes = Convert.ToInt32((Convert.ToDateTime(CurrentDateTime) - Convert.ToDateTime(UserLogoutDateTime)).TotalMinutes);
-                        long ConfiguredTimeoutMinutes = Convert.ToInt64(UserAutoLogoutSchedularMinutes);
+                        int TimeDifferenceInMinutes = Convert.ToInt32((CurrentDateTime - UserLogoutDateTime).TotalMinutes);
 
-                        if (ConfiguredTimeoutMinutes > 0)
+                        if (UserAutoLogoutSchedularMinutes > 0)
                         {
-                            if (TimeDifferenceInMinutes >= ConfiguredTimeoutMinutes)
+                            if (TimeDifferenceInMinutes >= UserAutoLogoutSchedularMinutes)
                             {
                                 UserLogoutAllowed = true;
                             }

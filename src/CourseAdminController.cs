@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Mvc;
-using Fenvoria.Repositories;
 
 namespace Fenvoria.Controllers
 {
