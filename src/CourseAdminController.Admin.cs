@@ -134,7 +134,7 @@ namespace Fenvoria.Controllers
 		{
 			Model.AdmResp resp = new Model.AdmResp();
 
-			var obx = Db.GF_PromoCode.Where(q => q.ID == model.ID).Select(x => new
+			var promo = Db.GF_PromoCode.Where(q => q.ID == model.ID).Select(x => new
 			{
 				id = x.ID,
 				pType = x.ReferenceType,
@@ -151,24 +151,24 @@ namespace Fenvoria.Controllers
 
 			}).FirstOrDefault();
 
-			var course = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == obx.courseID);
+			var course = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == promo.courseID);
 
-			if (obx.courseID > 0)
+			if (promo.courseID > 0)
 			{
 				resp.PromoCode = new Model.Coupons();
-				resp.PromoCode.valid = !(Db.GF_Order.Where(y => y.PromoCodeId == model.ID && ((y.IsDelivered ?? false) == true || (y.IsPickup ?? false) == true)).Any()) && (obx.endDate > DateTime.UtcNow);
-				resp.PromoCode.startDate = obx.startDate;
-				resp.PromoCode.endDate = obx.endDate;
-				resp.PromoCode.pType = obx.pType;
-				resp.PromoCode.title = obx.title;
-				resp.PromoCode.desc = obx.desc;
-				resp.PromoCode.code = obx.code;
-				resp.PromoCode.discount = obx.discount;
-				resp.PromoCode.type = obx.type;
-				resp.PromoCode.description = obx.description;
-				resp.PromoCode.courseID = obx.courseID;
-				resp.PromoCode.id = obx.id;
-				resp.PromoCode.picURL = obx.picURL;
+				resp.PromoCode.valid = !(Db.GF_Order.Where(y => y.PromoCodeId == model.ID && ((y.IsDelivered ?? false) == true || (y.IsPickup ?? false) == true)).Any()) && (promo.endDate > DateTime.UtcNow);
+				resp.PromoCode.startDate = promo.startDate;
+				resp.PromoCode.endDate = promo.endDate;
+				resp.PromoCode.pType = promo.pType;
+				resp.PromoCode.title = promo.title;
+				resp.PromoCode.desc = promo.desc;
+				resp.PromoCode.code = promo.code;
+				resp.PromoCode.discount = promo.discount;
+				resp.PromoCode.type = promo.type;
+				resp.PromoCode.description = promo.description;
+				resp.PromoCode.courseID = promo.courseID;
+				resp.PromoCode.id = promo.id;
+				resp.PromoCode.picURL = promo.picURL;
 
 				resp.PromoCode.courseName = course == null ? "" : course.COURSE_NAME;
 
@@ -189,8 +189,8 @@ namespace Fenvoria.Controllers
 		[HttpPost]
 		public JsonResult importHole(GF_CourseBuilderHolesDetail model)
 		{
-			EFRepositry<GF_CourseBuilderHolesDetail> repo2 = new EFRepositry<GF_CourseBuilderHolesDetail>();
-			AdmResp reso2 = new AdmResp();
+			EFRepositry<GF_CourseBuilderHolesDetail> repo = new EFRepositry<GF_CourseBuilderHolesDetail>();
+			AdmResp resp = new AdmResp();
 			model.BlackTeeYards = Convert.ToInt32(model.BlackTeeYards);
 			model.WhiteTeeYards = Convert.ToInt32(model.WhiteTeeYards);
 			model.GoldTeeYards = Convert.ToInt32(model.GoldTeeYards);
@@ -199,19 +199,19 @@ namespace Fenvoria.Controllers
 			model.RedTeeYards = Convert.ToInt32(model.RedTeeYards);
 
 
-			GF_CourseBuilderHolesDetail ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNumber == model.HoleNumber);
-			if (ob2 == null)
+			GF_CourseBuilderHolesDetail ob = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.CourseBuilderID == model.CourseBuilderID && x.HoleNumber == model.HoleNumber);
+			if (ob == null)
 			{
-				repo2.Insert(model);
-				reso2.validationErrors = repo2.SaveChanges();
+				repo.Insert(model);
+				resp.validationErrors = repo.SaveChanges();
 			}
 			else
 			{
-				model.ID = ob2.ID;
-				repo2.Update(model);
-				reso2.validationErrors = repo2.SaveChanges();
+				model.ID = ob.ID;
+				repo.Update(model);
+				resp.validationErrors = repo.SaveChanges();
 			}
-			return Json(reso2, JsonRequestBehavior.AllowGet);
+			return Json(resp, JsonRequestBehavior.AllowGet);
 
 		}
 
@@ -248,18 +248,18 @@ namespace Fenvoria.Controllers
 		{
 			EFRepositry<GF_CourseInfo> repo = new EFRepositry<GF_CourseInfo>();
 
-			List<GF_CourseInfo> imp = Db.GF_CourseInfo.Where(x => x.MAIN_COURSE_ID == courseId).ToList();
+			List<GF_CourseInfo> subCourses = Db.GF_CourseInfo.Where(x => x.MAIN_COURSE_ID == courseId).ToList();
 
-			GF_CourseInfo imp1 = imp.Where(x => x.SUB_COURSE_TYPE == type).FirstOrDefault();
-			imp1.MAIN_COURSE_ID = null;
-			imp1.SUB_COURSE_TYPE = null;
+			GF_CourseInfo subCourse = subCourses.Where(x => x.SUB_COURSE_TYPE == type).FirstOrDefault();
+			subCourse.MAIN_COURSE_ID = null;
+			subCourse.SUB_COURSE_TYPE = null;
 
-			repo.Update(imp1);
+			repo.Update(subCourse);
 
-			AdmResp reso = new AdmResp();
-			reso.validationErrors = repo.SaveChanges();
+			AdmResp resp = new AdmResp();
+			resp.validationErrors = repo.SaveChanges();
 
-			return Json(reso, JsonRequestBehavior.AllowGet);
+			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
 
 		[HttpPost]
@@ -400,45 +400,45 @@ namespace Fenvoria.Controllers
 			DateTime? DatePrivilageEnd = setConvertDateTime(Request["DatePrivilageEnd"], "MM/dd/yyyy HH:mm");
 
 
-			EFRepositry<GF_CourseBuilderHolesDetail> repo2 = new EFRepositry<GF_CourseBuilderHolesDetail>();
-			AdmResp reso2 = new AdmResp();
+			EFRepositry<GF_CourseBuilderHolesDetail> repo = new EFRepositry<GF_CourseBuilderHolesDetail>();
+			AdmResp resp = new AdmResp();
 
-			GF_CourseBuilderHolesDetail Ob2 = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.ID == model.ID);
+			GF_CourseBuilderHolesDetail Ob = Db.GF_CourseBuilderHolesDetail.FirstOrDefault(x => x.ID == model.ID);
 
-			Ob2.DateRegularStart = DateRegularStart;
-			Ob2.DateRegularEnd = DateRegularEnd;
-			Ob2.DateReplayStart = DateReplayStart;
-			Ob2.DateReplayEnd = DateReplayEnd;
-			Ob2.DateSuccessiveStart = DateSuccessiveStart;
-			Ob2.DateSuccessiveEnd = DateSuccessiveEnd;
-			Ob2.DateStandardStart = DateStandardStart;
-			Ob2.DateStandardEnd = DateStandardEnd;
+			Ob.DateRegularStart = DateRegularStart;
+			Ob.DateRegularEnd = DateRegularEnd;
+			Ob.DateReplayStart = DateReplayStart;
+			Ob.DateReplayEnd = DateReplayEnd;
+			Ob.DateSuccessiveStart = DateSuccessiveStart;
+			Ob.DateSuccessiveEnd = DateSuccessiveEnd;
+			Ob.DateStandardStart = DateStandardStart;
+			Ob.DateStandardEnd = DateStandardEnd;
 
-			Ob2.DateSpecialStart = DateSpecialStart;
-			Ob2.DateSpecialEnd = DateSpecialEnd;
-			Ob2.DatePrivilageStart = DatePrivilageStart;
-			Ob2.DatePrivilageEnd = DatePrivilageEnd;
+			Ob.DateSpecialStart = DateSpecialStart;
+			Ob.DateSpecialEnd = DateSpecialEnd;
+			Ob.DatePrivilageStart = DatePrivilageStart;
+			Ob.DatePrivilageEnd = DatePrivilageEnd;
 
-            Ob2.Title = model.Title;
-			Ob2.WhiteTeeYards = model.WhiteTeeYards;
+            Ob.Title = model.Title;
+			Ob.WhiteTeeYards = model.WhiteTeeYards;
 
-			Ob2.BlueTeeYards = model.BlueTeeYards;
-			Ob2.GoldTeeYards = model.GoldTeeYards;
-			Ob2.BlackTeeYards = model.BlackTeeYards;
-			Ob2.SilverTeeYards = model.SilverTeeYards;
-			Ob2.RedTeeYards = model.RedTeeYards;
-			Ob2.GreenYards = model.GreenYards;
-			Ob2.Par = model.Par;
-			Ob2.HoleHandicap = model.HoleHandicap;
-			Ob2.Notes = model.Notes;
-			Ob2.CourseBuilderID = model.CourseBuilderID;
-
-
-			repo2.Update(Ob2);
-			reso2.validationErrors = repo2.SaveChanges();
+			Ob.BlueTeeYards = model.BlueTeeYards;
+			Ob.GoldTeeYards = model.GoldTeeYards;
+			Ob.BlackTeeYards = model.BlackTeeYards;
+			Ob.SilverTeeYards = model.SilverTeeYards;
+			Ob.RedTeeYards = model.RedTeeYards;
+			Ob.GreenYards = model.GreenYards;
+			Ob.Par = model.Par;
+			Ob.HoleHandicap = model.HoleHandicap;
+			Ob.Notes = model.Notes;
+			Ob.CourseBuilderID = model.CourseBuilderID;
 
 
-			return Json(reso2, JsonRequestBehavior.AllowGet);
+			repo.Update(Ob);
+			resp.validationErrors = repo.SaveChanges();
+
+
+			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
 
 
@@ -727,10 +727,10 @@ namespace Fenvoria.Controllers
 		{
 			GF_CourseInfo obSelectedCourse = Db.GF_CourseInfo.FirstOrDefault(row => row.ID == courseID);
 
-			AdmResp reso2 = new AdmResp();
-			reso2.courseID = obSelectedCourse.ID;
-			reso2.success = true;
-			return Json(reso2, JsonRequestBehavior.AllowGet);
+			AdmResp resp = new AdmResp();
+			resp.courseID = obSelectedCourse.ID;
+			resp.success = true;
+			return Json(resp, JsonRequestBehavior.AllowGet);
 		}
 
 		#endregion
