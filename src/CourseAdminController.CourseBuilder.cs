@@ -29,16 +29,16 @@ namespace Fenvoria.Controllers
 
             AccessModule(ModuleValues.CourseBuilder);
 
-            var course1 = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == courseID);
+            var selectedCourse = Db.GF_CourseInfo.FirstOrDefault(x => x.ID == courseID);
 
-            if (!String.IsNullOrEmpty(Convert.ToString(course1 != null ? course1.LATITUDE : "")))
+            if (!String.IsNullOrEmpty(Convert.ToString(selectedCourse != null ? selectedCourse.LATITUDE : "")))
             {
-                ViewBag.Lattitude = course1.LATITUDE;
+                ViewBag.Lattitude = selectedCourse.LATITUDE;
             }
             else { ViewBag.Lattitude = ""; }
-            if (!String.IsNullOrEmpty(Convert.ToString(course1 != null ? course1.LONGITUDE : "")))
+            if (!String.IsNullOrEmpty(Convert.ToString(selectedCourse != null ? selectedCourse.LONGITUDE : "")))
             {
-                ViewBag.Longitude = course1.LONGITUDE;
+                ViewBag.Longitude = selectedCourse.LONGITUDE;
             }
             else { ViewBag.Longitude = ""; }
 
@@ -111,7 +111,7 @@ namespace Fenvoria.Controllers
                 // rather than entities already tracked by the earlier context.
                 Db.Dispose();
                 Db = new FenvoriaEntities();
-                GF_CourseBuilder searchRecurringCourseBuilderId = Db.GF_CourseBuilder.Where(x => x.CoordinateType == CoordinateType.LoadOriginal && x.CourseID == courseID && x.Status == StatusType.Active && x.BuildBy == "CA").FirstOrDefault();
+                GF_CourseBuilder searchRecurringCourseBuilderId = Db.GF_CourseBuilder.Where(x => x.CoordinateType == CoordinateType.LoadOriginal && x.CourseID == courseID && x.Status == StatusType.Active && x.BuildBy == UserType.CourseAdmin).FirstOrDefault();
                 if (searchRecurringCourseBuilderId != null)
                 {
                     // Convert.ToInt64 throws a FormatException if the session value is not

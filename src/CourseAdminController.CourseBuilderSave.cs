@@ -189,7 +189,7 @@ namespace Fenvoria.Controllers
                                                 where x.CoordinateType == CoordinateType.LoadOriginal &&
                                                 x.CourseID == _courseID &&
                                                 x.Status == StatusType.Active &&
-                                                x.BuildBy == "CA"
+                                                x.BuildBy == UserType.CourseAdmin
                                                 select x).FirstOrDefault();
                             if (_objCourseDetail != null)
                             {
